@@ -251,7 +251,7 @@ public class ManageUI : MonoBehaviour
         {
             // Back key opens the quit dialog only while playing and not spinning; in other states
             // it is ignored.
-            if (Main.Instance.GameStatus == Main.GAMESTATUS.PLAYING && !Main.Instance.spinning)
+            if (Main.Instance.GameStatus == GameState.Playing && !Main.Instance.spinning)
             {
                 OpenQuitGame();
             }

@@ -193,7 +193,7 @@ public class UITextManager : MonoBehaviour
 		if(ScoreDataManager.GamesPlayed7Days == 0) {
 			averageScore7DaysText_MainRight.text = "0";
 		} else {
-			averageScore7DaysText_MainRight.text = ((int)ScoreDataManager.TotalScoreToDays / ScoreDataManager.GamesPlayed7Days).ToString();
+			averageScore7DaysText_MainRight.text = ((int)ScoreDataManager.TotalScore7Days / ScoreDataManager.GamesPlayed7Days).ToString();
 		}
 
         // This runs after the BEST_SCORE block above and overwrites the all-time best label. It
@@ -262,7 +262,7 @@ public class UITextManager : MonoBehaviour
 			averageScoreAllTimeText_MainRight.text = (PlayerPrefs.GetInt ("TOTAL_SCORE")/PlayerPrefs.GetInt ("COUNT_TIME_PLAY")).ToString ();
 		}
 
-        averageScore7DaysText_MainRight.text = ((int)ScoreDataManager.TotalScoreToDays/ ScoreDataManager.GamesPlayed7Days).ToString();
+        averageScore7DaysText_MainRight.text = ((int)ScoreDataManager.TotalScore7Days/ ScoreDataManager.GamesPlayed7Days).ToString();
        
     }
 
