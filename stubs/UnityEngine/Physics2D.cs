@@ -47,7 +47,7 @@ namespace UnityEngine
 		internal static void Clear() => touching.Clear();
 		internal static void Step()
 		{
-			var live = EngineHost.all.Where(g => g.activeInHierarchy).ToList();
+			var live = EngineHost.all.Where(g => g.activeInHierarchy && !EngineHost.destroyQueue.Contains(g)).ToList();
 			foreach (var g in live)
 			{
 				var b = g.GetComponent<Rigidbody2D>();

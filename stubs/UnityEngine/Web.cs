@@ -20,6 +20,8 @@ namespace UnityEngine
 	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+		// Loopback requests go out one after another, in the order they were made.
+		static Task last = Task.CompletedTask;
 		Task task;
 		Texture2D tex;
 		public byte[] bytes { get; private set; } = new byte[0];
@@ -46,7 +48,7 @@ namespace UnityEngine
 				content = mp;
 			}
 			else if (form != null) content = new FormUrlEncodedContent(form.fields);
-			task = Task.Run(async () =>
+			task = last = last.ContinueWith(async _ =>
 			{
 				try
 				{
@@ -57,7 +59,7 @@ namespace UnityEngine
 					}
 				}
 				catch (Exception e) { error = e.Message; }
-			});
+			}).Unwrap();
 		}
 		// The host waits for a loopback reply before resuming the coroutine, so frames stay repeatable.
 		internal bool WaitDone() { try { task?.Wait(TimeSpan.FromSeconds(10)); } catch { } return isDone; }
