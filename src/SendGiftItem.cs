@@ -83,8 +83,7 @@ public class SendGiftItem : MonoBehaviour {
 	public void SetId(string id)
 	{
 		idFriend [0] = id;
-		// Uses _myTimeForGift as last read, before the id changed. LateUpdate rereads it under the
-		// new id on the next frame.
+		_myTimeForGift = getTimeFriendGift ();
 		if (_myTimeForGift == DateTime.MinValue || _myTime.CompareTo (_myTimeForGift) > 0) {
 			canSend = true;
 		} else
