@@ -11,8 +11,8 @@ public static class Program
 	{
 		// The engine reads GAME_DATA_DIR itself; touching the path makes sure the folder exists.
 		Console.WriteLine("data: " + Application.persistentDataPath);
-		string url = Environment.GetEnvironmentVariable("LEADERBOARD_URL");
-		var server = new LeaderboardServer(string.IsNullOrEmpty(url) ? "http://127.0.0.1:8085/" : url, Environment.GetEnvironmentVariable("LEADERBOARD_SEED"));
+		// The server listens where the game's client sends (setting LEADERBOARD_URL).
+		var server = new LeaderboardServer(HTTPControllerScript.url, Environment.GetEnvironmentVariable("LEADERBOARD_SEED"));
 		server.Start();
 		try
 		{

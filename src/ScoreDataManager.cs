@@ -90,30 +90,24 @@ public class ScoreDataManager : MonoBehaviour
 
     public void WriteToXml(string day, int gamesPlayed, int bestScore, int totalScore)
     {
-        XElement root = LoadXml();
-        root.Add(NewDay(day, gamesPlayed, bestScore, totalScore));
-        SaveXml(root);
+        StoreDay(null, day, gamesPlayed, bestScore, totalScore);
     }
 
     public void UpdateCurrenDayXml(string day, int gamesPlayed, int bestScore, int totalScore)
     {
-        XElement root = LoadXml();
-        XElement current = FindDay(root, day);
-        if (current != null)
-        {
-            current.ReplaceWith(NewDay(day, gamesPlayed, bestScore, totalScore));
-        }
-        else
-        {
-            root.Add(NewDay(day, gamesPlayed, bestScore, totalScore));
-        }
-        SaveXml(root);
+        StoreDay(day, day, gamesPlayed, bestScore, totalScore);
     }
 
     public void RemoveCurrentDayXml(string oldDay, string day, int gamesPlayed, int bestScore, int totalScore)
     {
+        StoreDay(oldDay, day, gamesPlayed, bestScore, totalScore);
+    }
+
+    // Drops the stored day `dropDay` (if any), then adds `day`.
+    private void StoreDay(string dropDay, string day, int gamesPlayed, int bestScore, int totalScore)
+    {
         XElement root = LoadXml();
-        XElement old = FindDay(root, oldDay);
+        XElement old = FindDay(root, dropDay);
         if (old != null)
         {
             old.Remove();

@@ -144,7 +144,7 @@ public class RuleTests
 	[Fact]
 	public void PathsUnlockWithScoreAndNoDiagonalComesFirst()
 	{
-		var c = Harness.NewGame();
+		Harness.NewGame();
 		var pet = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Monster/Monster1"))).GetComponent<Monster>();
 		EngineHost.Frame();
 		var cases = new[] { (0, PathMoveAppear.Horizontal), (49, PathMoveAppear.Horizontal), (50, PathMoveAppear.SemicircleIn), (99, PathMoveAppear.SemicircleIn),

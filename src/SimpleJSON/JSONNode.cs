@@ -33,7 +33,7 @@ namespace SimpleJSON
             get { return new JSONNode(); }
         }
 
-        public virtual string Value
+        public string Value
         {
             get { return m_Value; }
         }
@@ -258,11 +258,6 @@ namespace SimpleJSON
             }
         }
 
-        public override string Value
-        {
-            get { return ""; }
-        }
-
         public override int Count
         {
             get { return m_List.Count; }
@@ -293,11 +288,6 @@ namespace SimpleJSON
                 JSONNode node;
                 return m_Dict.TryGetValue(aKey, out node) ? node : new JSONNode();
             }
-        }
-
-        public override string Value
-        {
-            get { return ""; }
         }
 
         public override int Count

@@ -1,4 +1,4 @@
-// Stand-in for the DOTween tweening library (DG.Tweening): the tweens the game's scripts start, run on EngineHost.Tick.
+// Stand-in for the DOTween tweening library (DG.Tweening): the tweens the game's scripts start, run by EngineHost each frame.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -8,7 +8,7 @@ using Object = UnityEngine.Object;
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public enum LoopType { Restart, Yoyo }
+    public enum LoopType { Yoyo }
     public enum Ease { OutQuad, Linear }
     public enum PathType { Linear, CatmullRom }
     public enum PathMode { Sidescroller2D }
@@ -21,7 +21,6 @@ namespace DG.Tweening
         Action<float> apply;
         float duration, elapsed;
         int loops = 1;
-        LoopType loopType;
         bool unscaled, speedBased;
         Ease ease = Ease.OutQuad;
         TweenCallback onComplete;
@@ -32,10 +31,11 @@ namespace DG.Tweening
         }
 
         public Tweener OnComplete(TweenCallback action) { onComplete = action; return this; }
-        public Tweener SetLoops(int loops, LoopType loopType = LoopType.Restart) { this.loops = loops; this.loopType = loopType; return this; }
+        // Every loop type asked for is Yoyo: odd loops run backwards.
+        public Tweener SetLoops(int loops, LoopType loopType) { this.loops = loops; return this; }
         public Tweener SetUpdate(bool isIndependentUpdate) { unscaled = isIndependentUpdate; return this; }
         public Tweener SetEase(Ease ease) { this.ease = ease; return this; }
-        public Tweener SetSpeedBased(bool isSpeedBased = true) { speedBased = isSpeedBased; return this; }
+        public Tweener SetSpeedBased(bool isSpeedBased) { speedBased = isSpeedBased; return this; }
 
         // Returns true when the tween is over (completed or its target gone).
         internal bool Step()
@@ -53,7 +53,7 @@ namespace DG.Tweening
             int loop; float f;
             if (duration <= 0 || done) { loop = Math.Max(loops, 1) - 1; f = 1; }
             else { loop = (int)(elapsed / duration); f = elapsed / duration - loop; }
-            if (loopType == LoopType.Yoyo && loop % 2 == 1) f = 1 - f;
+            if (loop % 2 == 1) f = 1 - f;
             apply(ease == Ease.Linear ? f : 1 - (1 - f) * (1 - f));
             if (done && onComplete != null) onComplete();
             return done;
@@ -64,18 +64,15 @@ namespace DG.Tweening
     {
         static readonly List<Tweener> tweens = new List<Tweener>();
 
-        public static void Init() { Hook(); }
+        public static void Init() { }
 
         // Called by EngineHost.Reset: drops every tween.
-        internal static void Clear() { tweens.Clear(); EngineHost.Tick -= Update; }
-
-        static void Hook() { EngineHost.Tick -= Update; EngineHost.Tick += Update; }
+        internal static void Clear() { tweens.Clear(); }
 
         internal static Tweener Add(Object target, float duration, Func<(float, Action<float>)> init)
         {
             var t = new Tweener(target, duration, init);
             tweens.Add(t);
-            Hook();
             return t;
         }
 
@@ -84,7 +81,7 @@ namespace DG.Tweening
             foreach (var t in tweens) if (ReferenceEquals(t.target, target)) t.paused = paused;
         }
 
-        static void Update()
+        internal static void Update()
         {
             foreach (var t in tweens.ToArray())
                 if (tweens.Contains(t) && t.Step()) tweens.Remove(t);

@@ -10,7 +10,7 @@ namespace Facebook.Unity
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
     public enum HttpMethod { GET, POST, DELETE }
-    public enum OGActionType { SEND, ASKFOR, TURN }
+    public enum OGActionType { SEND }
 
     public interface IResult { string Error { get; } bool Cancelled { get; } string RawResult { get; } }
     public interface IGraphResult : IResult { }

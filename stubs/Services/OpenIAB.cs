@@ -12,10 +12,8 @@ namespace OnePF
     public static class OpenIABEventManager
     {
         public static event Action<Purchase> purchaseSucceededEvent;
-        public static event Action<int, string> purchaseFailedEvent;
 
         internal static void RaiseSucceeded(Purchase p) { purchaseSucceededEvent?.Invoke(p); }
-        internal static void RaiseFailed(int code, string message) { purchaseFailedEvent?.Invoke(code, message); }
     }
 
     public static class OpenIAB
@@ -24,10 +22,8 @@ namespace OnePF
 
         public static void purchaseProduct(string sku, string developerPayload)
         {
-            bool paid = testPays;
-            Debug.Log("OpenIAB: purchase " + sku + (paid ? " paid" : " not paid"));
-            if (paid) EngineHost.Defer(() => OpenIABEventManager.RaiseSucceeded(new Purchase { Sku = sku }));
-            else EngineHost.Defer(() => OpenIABEventManager.RaiseFailed(1, "purchase of " + sku + " not paid"));
+            Debug.Log("OpenIAB: purchase " + sku + (testPays ? " paid" : " not paid"));
+            if (testPays) EngineHost.Defer(() => OpenIABEventManager.RaiseSucceeded(new Purchase { Sku = sku }));
         }
     }
 }

@@ -26,7 +26,6 @@ namespace UnityEngine
 
 		public static bool QuitRequested { get; internal set; }
 		public static List<string> LogLines { get; } = new List<string>();
-		public static event Action Tick;
 		public static IEnumerable<GameObject> SceneObjects => all.Where(g => !g.asset && !g.destroyed).ToList();
 
 		public static void Reset()
@@ -38,7 +37,7 @@ namespace UnityEngine
 			deferred.Clear(); pendingInput.Clear(); resources.Clear(); LogLines.Clear();
 			Time.timeScale = 1; Time.time = 0; Time.unscaledTime = 0; Time.deltaTime = 1f / 60; Time.unscaledDeltaTime = 1f / 60;
 			Input.Clear(); Input.mousePosition = Vector3.zero;
-			EventSystem.current = null;
+			EventSystem.current = new EventSystem();
 			Physics2DWorld.Clear();
 			DG.Tweening.DOTween.Clear();
 			PlayerPrefs.Load();
@@ -65,7 +64,7 @@ namespace UnityEngine
 			return go;
 		}
 
-		public static void Defer(Action a) { lock (deferred) deferred.Add(a); }
+		public static void Defer(Action a) => deferred.Add(a);
 
 		public static void Click(Button b) => pendingInput.Add(() =>
 		{
@@ -75,7 +74,7 @@ namespace UnityEngine
 			var data = new PointerEventData(EventSystem.current);
 			foreach (var t in b.gameObject.GetComponents<EventTrigger>()) Guard(() => t.OnPointerDown(data));
 			foreach (var t in b.gameObject.GetComponents<EventTrigger>()) Guard(() => t.OnPointerUp(data));
-			if (b && b.IsActive() && b.IsInteractable()) Guard(() => b.onClick.Invoke());
+			if (b && b.isOn && b.interactable) Guard(() => b.onClick.Invoke());
 		});
 		public static void Tap(Vector3 screenPos) => pendingInput.Add(() =>
 		{
@@ -91,7 +90,7 @@ namespace UnityEngine
 			frame++;
 			Time.unscaledDeltaTime = 1f / 60; Time.unscaledTime += Time.unscaledDeltaTime;
 			Time.deltaTime = Time.unscaledDeltaTime * Time.timeScale; Time.time += Time.deltaTime;
-			Action[] d; lock (deferred) { d = deferred.ToArray(); deferred.Clear(); }
+			var d = deferred.ToArray(); deferred.Clear();
 			foreach (var a in d) Guard(a);
 			RunStarts();
 			var inputs = pendingInput.ToArray(); pendingInput.Clear();
@@ -103,10 +102,10 @@ namespace UnityEngine
 			{
 				if (iv.owner.destroyed) { invokes.Remove(iv); continue; }
 				if (Time.time + 1e-5f < iv.at || !invokes.Contains(iv)) continue;
-				if (iv.repeat > 0) iv.at += iv.repeat; else invokes.Remove(iv);
+				iv.at += iv.repeat;
 				Message(iv.owner, iv.method);
 			}
-			Guard(() => Tick?.Invoke());
+			Guard(DG.Tweening.DOTween.Update);
 			foreach (var b in behaviours.ToArray()) if (b.isOn) (b as IFrameStep)?.Step();
 			Physics2DWorld.Step();
 			foreach (var b in behaviours.ToArray()) if (b is MonoBehaviour m && m.isOn && m.started) Message(m, "LateUpdate");
@@ -157,33 +156,34 @@ namespace UnityEngine
 				g.transform._parent?.children.Remove(g.transform);
 				g.transform._parent = null;
 			}
-			else if (o is Component c && !(c is Transform))
+			else
 			{
+				var c = (Component)o;
 				c.dying = true;
 				if (c is Behaviour b) { b.Sync(); if (b.awoken) b.OnDestroyed(); }
 				c.gameObject.components.Remove(c);
 				c.destroyed = true;
 			}
-			else if (!(o is Transform)) o.destroyed = true;
 		}
 
-		// Calls a message method (no parameter, or one when withArg) found by name on the behaviour's class; IEnumerator results run as coroutines.
+		// Calls a message method (no parameter, or one taking arg when there is one) found by name on the behaviour's class; IEnumerator results run as coroutines.
 		static Dictionary<(Type, string, bool), MethodInfo> methodCache = new Dictionary<(Type, string, bool), MethodInfo>();
-		internal static bool Message(MonoBehaviour b, string name, object arg = null, bool withArg = false)
+		internal static bool Message(MonoBehaviour b, string name, object arg = null)
 		{
+			bool withArg = arg != null;
 			var key = (b.GetType(), name, withArg);
 			if (!methodCache.TryGetValue(key, out var m))
 			{
 				for (var t = b.GetType(); m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 				{
-					var ms = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(x => x.Name == name && !x.IsGenericMethod).ToList();
-					m = ms.FirstOrDefault(x => x.GetParameters().Length == (withArg ? 1 : 0)) ?? (withArg ? ms.FirstOrDefault(x => x.GetParameters().Length == 0) : null);
+					m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+						.FirstOrDefault(x => x.Name == name && !x.IsGenericMethod && x.GetParameters().Length == (withArg ? 1 : 0));
 				}
 				methodCache[key] = m;
 			}
 			if (m == null) return false;
 			object r = null;
-			try { r = m.Invoke(b, m.GetParameters().Length == 1 ? new[] { arg } : null); }
+			try { r = m.Invoke(b, withArg ? new[] { arg } : null); }
 			catch (TargetInvocationException e) { LogException(e.InnerException); }
 			if (r is IEnumerator en) b.StartCoroutine(en);
 			return true;
@@ -222,25 +222,22 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { owner = this };
-			c.stack.Push(routine);
+			var c = new Coroutine { owner = this, routine = routine };
 			EngineHost.coroutines.Add(c);
 			c.Advance();
 			return c;
 		}
-		public void Invoke(string method, float time) => EngineHost.invokes.Add(new InvokeEntry { owner = this, method = method, at = Time.time + time });
 		public void InvokeRepeating(string method, float time, float repeatRate) => EngineHost.invokes.Add(new InvokeEntry { owner = this, method = method, at = Time.time + time, repeat = Math.Max(repeatRate, 1e-4f) });
 		public void CancelInvoke(string method) => EngineHost.invokes.RemoveAll(i => i.owner == (object)this && i.method == method);
 	}
 
-	public class YieldInstruction { }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
+	public sealed class WaitForEndOfFrame { }
+	public sealed class WaitForSeconds { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
-		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		internal IEnumerator routine;
 		internal bool done;
 		object wait; int waitFrame; float until;
 		internal bool Ready()
@@ -251,27 +248,18 @@ namespace UnityEngine
 			{
 				case WaitForSeconds _: return Time.time + 1e-5f >= until;
 				case WWW w: return w.WaitDone();
-				case Coroutine c: return c.done;
 				default: return true;
 			}
 		}
 		internal void Advance()
 		{
-			while (!done)
-			{
-				if (stack.Count == 0) { done = true; return; }
-				var top = stack.Peek();
-				bool more;
-				try { more = top.MoveNext(); }
-				catch (Exception e) { EngineHost.LogException(e); done = true; return; }
-				if (done) return;
-				if (!more) { stack.Pop(); continue; }
-				var y = top.Current;
-				if (y is IEnumerator ie) { stack.Push(ie); continue; }
-				wait = y; waitFrame = EngineHost.frame;
-				if (y is WaitForSeconds s) until = Time.time + s.seconds;
-				return;
-			}
+			bool more;
+			try { more = routine.MoveNext(); }
+			catch (Exception e) { EngineHost.LogException(e); done = true; return; }
+			if (done) return;
+			if (!more) { done = true; return; }
+			wait = routine.Current; waitFrame = EngineHost.frame;
+			if (wait is WaitForSeconds s) until = Time.time + s.seconds;
 		}
 	}
 
@@ -284,7 +272,7 @@ namespace UnityEngine
 		public static float timeScale { get; set; } = 1;
 	}
 
-	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, T = 116, Y = 121 }
+	public enum KeyCode { Escape, T, Y }
 
 	public static class Input
 	{
@@ -304,9 +292,8 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		static void Write(string s) { lock (EngineHost.LogLines) { EngineHost.LogLines.Add(s); Console.Out.WriteLine(s); } }
+		static void Write(string s) { EngineHost.LogLines.Add(s); Console.Out.WriteLine(s); }
 		public static void Log(object message) => Write(message?.ToString() ?? "Null");
-		public static void LogWarning(object message) => Write("Warning: " + (message?.ToString() ?? "Null"));
 		public static void LogError(object message) => Write("Error: " + (message?.ToString() ?? "Null"));
 	}
 
@@ -328,7 +315,7 @@ namespace UnityEngine
 		}
 		public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 		public static string bundleIdentifier => "com.example.game";
-		public static int targetFrameRate { get; set; } = -1;
+		public static int targetFrameRate;
 		public static void Quit() => EngineHost.QuitRequested = true;
 		public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
 	}
@@ -361,14 +348,8 @@ namespace UnityEngine
 		internal static Object Clone(Object original, Vector3? pos, Quaternion? rot)
 		{
 			if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
-			GameObject root = original as GameObject ?? (original as Component)?.gameObject;
+			var root = (GameObject)original;
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-			if (root == null)
-			{
-				var copy = Activator.CreateInstance(original.GetType(), true);
-				CopyFields(original, copy, map, typeof(object));
-				return (Object)copy;
-			}
 			var gos = EngineHost.Tree(root).ToList();
 			var pairs = new List<(Component, Component)>();
 			foreach (var s in gos)
@@ -392,7 +373,7 @@ namespace UnityEngine
 			foreach (var s in gos) EngineHost.all.Add((GameObject)map[s]);
 			if (pos.HasValue) { r.transform.position = pos.Value; r.transform.rotation = rot.Value; }
 			EngineHost.SyncTree(r);
-			return (Object)map[original];
+			return r;
 		}
 
 		static void CopyFields(object s, object d, Dictionary<object, object> map, Type stop)

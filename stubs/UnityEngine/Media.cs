@@ -9,7 +9,6 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5;
 		public static Camera main
 		{
@@ -34,23 +33,22 @@ namespace UnityEngine
 		[NonSerialized] Queue<string> pending = new Queue<string>();
 		[NonSerialized] int playFrame;
 		public void AddClip(string boolName, params string[] events) => clips[boolName] = events;
-		public bool GetBool(string name) => bools != null && bools.TryGetValue(name, out var v) && v;
+		public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
 		public void SetBool(string name, bool value)
 		{
-			bools = bools ?? new Dictionary<string, bool>();
 			bool old = GetBool(name);
 			bools[name] = value;
 			if (value && !old && clips.TryGetValue(name, out var ev)) { pending = new Queue<string>(ev); playFrame = EngineHost.frame; }
 		}
 		void IFrameStep.Step()
 		{
-			if (pending == null || pending.Count == 0 || EngineHost.frame <= playFrame) return;
+			if (pending.Count == 0 || EngineHost.frame <= playFrame) return;
 			gameObject.SendMessage(pending.Dequeue());
 		}
 		internal override void OnDisabled(bool deactivated)
 		{
 			// Deactivating the object resets the controller: parameters back to false, the clip stopped.
-			if (deactivated) { pending?.Clear(); bools?.Clear(); }
+			if (deactivated) { pending.Clear(); bools.Clear(); }
 		}
 	}
 
@@ -80,58 +78,45 @@ namespace UnityEngine
 		internal override void OnDisabled(bool deactivated) => current = null;
 	}
 
-	public class AudioClip : Object { public float length; }
+	public class AudioClip : Object { }
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public bool loop, mute;
 		public float volume = 1;
-		[NonSerialized] bool playing;
-		public bool isPlaying => playing && isOn;
-		public void Play() => playing = clip != null;
-		public void Stop() => playing = false;
+		public void Play() { }
+		public void Stop() { }
 		public void PlayOneShot(AudioClip c) { }
 	}
 
 	public class ParticleSystem : Component
 	{
-		[NonSerialized] bool playing;
-		public bool isPlaying => playing && gameObject.activeInHierarchy;
-		public void Play() => playing = true;
-		public void Stop() => playing = false;
+		public void Play() { }
 		public void Clear() { }
 	}
 
-	public class Renderer : Component
+	public class SpriteRenderer : Component { public Sprite sprite; }
+	public class TrailRenderer : Component
 	{
 		public string sortingLayerName = "Default";
 		public int sortingOrder;
 	}
-	public class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; }
-	public class TrailRenderer : Renderer { }
 
 	public class Sprite : Object
 	{
-		public Texture2D texture;
-		public Rect rect;
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100);
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-			new Sprite { texture = texture, rect = rect, name = texture?.name ?? "" };
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) =>
+			new Sprite { name = texture?.name ?? "" };
 	}
 
 	public enum TextureFormat { ARGB32 = 5, RGB24 = 3, RGBA32 = 4 }
 
-	public class Texture : Object
-	{
-		public int width { get; protected set; }
-		public int height { get; protected set; }
-	}
-
 	// Pixels kept as a plain array, all clear at first.
-	public class Texture2D : Texture
+	public class Texture2D : Object
 	{
 		Color[] pixels;
+		public int width { get; }
+		public int height { get; }
 		public TextureFormat format { get; }
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipChain)

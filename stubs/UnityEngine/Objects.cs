@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -52,14 +51,13 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public Transform transform => (Transform)components[0];
 		public GameObject gameObject => this;
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] types)
 		{
 			this.name = name;
 			// Every object gets a RectTransform, so UI code finds one wherever it looks.
 			Attach(new RectTransform());
 			EngineHost.all.Add(this);
-			foreach (var t in types) if (t != typeof(Transform) && t != typeof(RectTransform)) AddComponent(t);
+			foreach (var t in types) if (t != typeof(RectTransform)) AddComponent(t);
 			if (EngineHost.running) EngineHost.SyncTree(this);
 		}
 		internal GameObject(bool bare) { }
@@ -79,7 +77,6 @@ namespace UnityEngine
 		internal void SetActiveRaw(bool v) => _active = v;
 		public Component AddComponent(Type t)
 		{
-			if (typeof(Transform).IsAssignableFrom(t)) return transform;
 			var c = (Component)Activator.CreateInstance(t, true);
 			Attach(c);
 			if (EngineHost.running && c is Behaviour b) b.Sync();
@@ -88,15 +85,14 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public T GetComponent<T>() { foreach (var c in components) if (c is T t) return t; return default(T); }
 		public T[] GetComponents<T>() => components.OfType<T>().ToArray();
-		public void SendMessage(string method) => SendMessage(method, null);
-		public void SendMessage(string method, object arg)
+		public void SendMessage(string method)
 		{
-			if (!Broadcast(method, arg)) Debug.LogError("SendMessage " + method + " has no receiver!");
+			if (!Broadcast(method, null)) Debug.LogError("SendMessage " + method + " has no receiver!");
 		}
 		internal bool Broadcast(string method, object arg)
 		{
 			bool any = false;
-			foreach (var c in components.ToArray()) if (c is MonoBehaviour m && !m.destroyed) any |= EngineHost.Message(m, method, arg, arg != null);
+			foreach (var c in components.ToArray()) if (c is MonoBehaviour m && !m.destroyed) any |= EngineHost.Message(m, method, arg);
 			return any;
 		}
 	}
@@ -106,10 +102,7 @@ namespace UnityEngine
 		[NonSerialized] internal GameObject _go;
 		public GameObject gameObject { get => _go; internal set => _go = value; }
 		public Transform transform => _go.transform;
-		public string tag { get => _go.tag; set => _go.tag = value; }
 		public T GetComponent<T>() => _go.GetComponent<T>();
-		public void SendMessage(string method) => _go.SendMessage(method);
-		public void SendMessage(string method, object arg) => _go.SendMessage(method, arg);
 	}
 
 	public class Behaviour : Component
@@ -140,7 +133,7 @@ namespace UnityEngine
 		internal Quaternion lr = Quaternion.identity;
 		internal Vector3 ls = Vector3.one;
 
-		public Transform parent { get => _parent; set => SetParent(value); }
+		public Transform parent => _parent;
 		public int childCount => children.Count;
 		public Transform GetChild(int i) => children[i];
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
@@ -163,7 +156,7 @@ namespace UnityEngine
 		}
 		public Vector3 localPosition { get => lp; set => lp = value; }
 		public Vector3 localScale { get => ls; set => ls = value; }
-		public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
+		public Vector3 localEulerAngles { set => lr = Quaternion.Euler(value); }
 		public Vector3 lossyScale => _parent == null ? ls : Vector3.Scale(_parent.lossyScale, ls);
 		public Quaternion rotation
 		{

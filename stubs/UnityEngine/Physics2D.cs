@@ -16,15 +16,13 @@ namespace UnityEngine
 	public class Collider2D : Behaviour
 	{
 		public bool isTrigger;
-		public Vector2 offset;
 		internal virtual Vector2 Size => Vector2.zero;
 		public Bounds bounds
 		{
 			get
 			{
 				var s = transform.lossyScale;
-				var c = transform.position + new Vector3(offset.x * s.x, offset.y * s.y, 0);
-				return new Bounds(c, new Vector3(Math.Abs(Size.x * s.x), Math.Abs(Size.y * s.y), 0));
+				return new Bounds(transform.position, new Vector3(Math.Abs(Size.x * s.x), Math.Abs(Size.y * s.y), 0));
 			}
 		}
 		internal Rigidbody2D Body { get { for (var t = transform; t != null; t = t.parent) { var b = t.GetComponent<Rigidbody2D>(); if (b != null) return b; } return null; } }
@@ -36,8 +34,6 @@ namespace UnityEngine
 	public class Collision2D
 	{
 		public GameObject gameObject { get; internal set; }
-		public Collider2D collider { get; internal set; }
-		public Transform transform => gameObject.transform;
 		public ContactPoint2D[] contacts { get; internal set; }
 	}
 
@@ -66,8 +62,8 @@ namespace UnityEngine
 					if (touching.Contains((a, c))) continue;
 					var p = new Vector2((Math.Max(ba.min.x, bc.min.x) + Math.Min(ba.max.x, bc.max.x)) / 2, (Math.Max(ba.min.y, bc.min.y) + Math.Min(ba.max.y, bc.max.y)) / 2);
 					var pt = new[] { new ContactPoint2D { point = p } };
-					a.gameObject.Broadcast("OnCollisionEnter2D", new Collision2D { gameObject = c.gameObject, collider = c, contacts = pt });
-					c.gameObject.Broadcast("OnCollisionEnter2D", new Collision2D { gameObject = a.gameObject, collider = a, contacts = pt });
+					a.gameObject.Broadcast("OnCollisionEnter2D", new Collision2D { gameObject = c.gameObject, contacts = pt });
+					c.gameObject.Broadcast("OnCollisionEnter2D", new Collision2D { gameObject = a.gameObject, contacts = pt });
 				}
 			touching = now;
 		}

@@ -36,8 +36,8 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) => Set(key, value);
 		public static void SetFloat(string key, float value) => Set(key, value);
 		public static void SetString(string key, string value) => Set(key, value ?? "");
-		public static int GetInt(string key, int defaultValue = 0) => V.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0) => V.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
+		public static int GetInt(string key) => V.TryGetValue(key, out var v) && v is int i ? i : 0;
+		public static float GetFloat(string key) => V.TryGetValue(key, out var v) && v is float f ? f : 0;
 		public static string GetString(string key, string defaultValue = "") => V.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 		public static bool HasKey(string key) => V.ContainsKey(key);
 		public static void DeleteKey(string key) { if (V.Remove(key)) Save(); }

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.Events
 {
@@ -14,7 +13,6 @@ namespace UnityEngine.Events
 	{
 		List<UnityAction> calls = new List<UnityAction>();
 		public void AddListener(UnityAction call) => calls.Add(call);
-		public void RemoveAllListeners() => calls.Clear();
 		public void Invoke() { foreach (var c in calls.ToArray()) c(); }
 	}
 
@@ -29,27 +27,15 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-	public class UIBehaviour : MonoBehaviour
-	{
-		public virtual bool IsActive() => isOn;
-	}
-
 	// Only the selection is kept; EngineHost.Click selects, EngineHost.Tap clears.
-	public class EventSystem : UIBehaviour
+	public class EventSystem
 	{
-		static EventSystem _current;
-		public static EventSystem current { get => _current ?? (_current = new EventSystem()); set => _current = value; }
-		internal override void OnEnabled() { _current = this; base.OnEnabled(); }
-		GameObject selected;
-		public GameObject currentSelectedGameObject => selected;
-		public void SetSelectedGameObject(GameObject g) => selected = g;
+		public static EventSystem current { get; internal set; } = new EventSystem();
+		public GameObject currentSelectedGameObject { get; private set; }
+		public void SetSelectedGameObject(GameObject g) => currentSelectedGameObject = g;
 	}
 
-	public class BaseEventData { public BaseEventData(EventSystem eventSystem) { } }
-	public class PointerEventData : BaseEventData
-	{
-		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-	}
+	public class PointerEventData { public PointerEventData(EventSystem eventSystem) { } }
 
 	public class EventTrigger : MonoBehaviour
 	{
@@ -60,7 +46,7 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.UI
 {
-	public class Graphic : UIBehaviour
+	public class Graphic : MonoBehaviour
 	{
 		public Color color = Color.white;
 		public bool raycastTarget = true;
@@ -75,13 +61,11 @@ namespace UnityEngine.UI
 		public string text { get => _text; set => _text = value ?? ""; }
 	}
 
-	public class Selectable : UIBehaviour
+	public class Selectable : MonoBehaviour
 	{
 		public bool interactable = true;
-		[SerializeField] Image _image;
-		// The target graphic: the Image set for it, else the Image on the same object.
-		public Image image { get => _image != null ? _image : GetComponent<Image>(); set => _image = value; }
-		public virtual bool IsInteractable() => interactable;
+		// The target graphic: the Image on the same object.
+		public Image image => GetComponent<Image>();
 	}
 
 	public class Button : Selectable

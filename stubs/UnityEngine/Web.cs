@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -11,10 +10,10 @@ namespace UnityEngine
 	public class WWWForm
 	{
 		internal List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
-		internal List<(string name, byte[] data, string file)> files = new List<(string, byte[], string)>();
 		public void AddField(string name, string value) => fields.Add(new KeyValuePair<string, string>(name, value));
 		public void AddField(string name, int value) => AddField(name, value.ToString());
-		public void AddBinaryData(string name, byte[] data, string fileName) => files.Add((name, data, fileName));
+		// The only form with a file goes to the social graph stand-in, which reads none of it.
+		public void AddBinaryData(string name, byte[] data, string fileName) { }
 	}
 
 	public class WWW
@@ -39,15 +38,7 @@ namespace UnityEngine
 				return;
 			}
 			if ((uri.Scheme != "http" && uri.Scheme != "https") || !uri.IsLoopback) { error = "Cannot resolve destination host"; return; }
-			HttpContent content = null;
-			if (form != null && form.files.Count > 0)
-			{
-				var mp = new MultipartFormDataContent();
-				foreach (var f in form.fields) mp.Add(new StringContent(f.Value), f.Key);
-				foreach (var f in form.files) mp.Add(new ByteArrayContent(f.data), f.name, f.file);
-				content = mp;
-			}
-			else if (form != null) content = new FormUrlEncodedContent(form.fields);
+			var content = form == null ? null : new FormUrlEncodedContent(form.fields);
 			task = last = last.ContinueWith(async _ =>
 			{
 				try
