@@ -64,6 +64,10 @@ public class AdsBuddizController : MonoBehaviour
 	void DidFetch ()
 	{
 		Debug.Log ("Unity: DidFetch");
+		if (isShowVideoNow) {
+			isShowVideoNow = false;
+			AdBuddizBinding.RewardedVideo.Show ();
+		}
 	}
     
 	void DidFail (string adBuddizError)

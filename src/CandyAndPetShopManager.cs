@@ -67,7 +67,7 @@ public class CandyAndPetShopManager : MonoBehaviour
 
 	public void eventShopAnimation ()
 	{
-		gameObject.transform.GetChild (0).GetComponent<RectTransform> ().anchoredPosition.Set (1000, 0);
+		gameObject.transform.GetChild (0).GetComponent<RectTransform> ().anchoredPosition = new Vector2 (1000, 0);
 		GetComponent<Animator>().SetBool("hideShop", false);
 		gameObject.SetActive(false);
 		ManageUI.Instance._scrollRect.SetActive(true);
@@ -282,6 +282,8 @@ public class CandyAndPetShopManager : MonoBehaviour
 				_listCandy [i].transform.GetChild (1).GetChild (0).GetComponent <Text> ().text = CandyDataManager.Instance.GetPriceOfCandy(_listCandy [i].name).ToString();
 			}else if (!CandyDataManager.Instance.CheckSelectOfCandy (_listCandy [i].name)) {
 				_listCandy [i].transform.GetChild (1).gameObject.SetActive (false);
+				_listCandy [i].GetComponent<Image>().color = new Color(1f, 1f, 1f, 1f);
+				_listCandy[i].transform.GetChild(0).GetComponent<Image>().color = new Color(1f, 1f, 1f, 1f);
 			}else{
 				_listCandy [i].transform.GetChild(1).gameObject.SetActive (true);
 				_listCandy [i].GetComponent<Image>().color = new Color(1f, 1f, 1f, 1f);

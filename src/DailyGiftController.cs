@@ -43,9 +43,8 @@ public class DailyGiftController : MonoBehaviour {
 	}
 	// Update is called once per frame
 	void Update () {
-		// The unlock test compares the time captured in OnEnable. The countdown below uses the
-		// live clock.
-		if(ManageUI._myTimeForGift == System.DateTime.MinValue || ManageUI._myTime.CompareTo(ManageUI._myTimeForGift) > 0){
+		// The unlock test and the countdown below both use the live clock.
+		if(ManageUI._myTimeForGift == System.DateTime.MinValue || System.DateTime.Now.CompareTo(ManageUI._myTimeForGift) > 0){
 			_textTime.text  = "Spin Now!";
 			_spinBtn.interactable = true;
 		}else{
@@ -72,7 +71,7 @@ public class DailyGiftController : MonoBehaviour {
 	}
 
 	public void SpinNow(){
-		ManageUI._myTimeForGift = ManageUI._myTime.AddDays (1);
+		ManageUI._myTimeForGift = System.DateTime.Now.AddDays (1);
 		
 		// Stored as "year;month;day". getLastTimeGift splits this on ';' and parses it back in the
 		// same order.

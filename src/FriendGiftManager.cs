@@ -15,7 +15,7 @@ public class FriendGiftManager : MonoBehaviour {
 	public Text messWarning;
 
 	GameObject _tempObject;
-	List<FriendGiftItem> _myItems;
+	List<FriendGiftItem> _myItems = new List<FriendGiftItem> ();
 	bool isCheckRequest = false;
 
 	/// <summary>

@@ -60,7 +60,8 @@ public class FriendItem : MonoBehaviour
     public void SetId(string id)
     {
         this.idFriend = id;
-        // Ids accumulate, and SendRequest addresses every id ever set on this item.
+        // Only the current friend's id is kept, so SendRequest addresses this friend alone.
+        this.sendedId.Clear();
         this.sendedId.Add(id);
     }
 

@@ -29,11 +29,11 @@ public class FriendLBManager : MonoBehaviour
 
     private void Awake()
     {
-        // Keeps a single Instance. A second copy destroys its own game object, although Instance
-        // is still reassigned afterwards.
+        // Keeps a single Instance. A second copy destroys its own game object and stops.
         if (Instance != null && Instance != this)
         {
             Destroy(this.gameObject);
+            return;
         }
         Instance = this;
     }
@@ -74,6 +74,7 @@ public class FriendLBManager : MonoBehaviour
             FB.API(FB.AppId + "/scores", HttpMethod.GET, result =>
             {
                 Debug.Log(result.RawResult);
+                if (result.Error != null) return;
                 var jsonData = JSON.Parse(result.RawResult);
                 int length = jsonData["data"].Count;
                 int i = 0;
@@ -82,6 +83,7 @@ public class FriendLBManager : MonoBehaviour
                 // the first entry shows rank 1.
                 foreach (JSONNode child in list.Childs)
                 {
+                    if (i == _item.Length) break;
                     if (_item[i] == null)
                     {
                         _tempItem = Instantiate(_itemLB) as GameObject;

@@ -45,7 +45,7 @@ public class InboxManager : MonoBehaviour {
 		dailyGiftPanel.transform.localPosition = new Vector3 (0, dailyGiftPanel.transform.localPosition.y, dailyGiftPanel.transform.localPosition.z);
 
 		// Panels wait off to the side and slide in from their parked x to 0.
-		friendGiftPanel.transform.localPosition = new Vector3 (10000f, friendGiftPanel.transform.localPosition.y, friendGiftPanel.transform.localPosition.z);
+		friendGiftPanel.transform.localPosition = new Vector3 (1000f, friendGiftPanel.transform.localPosition.y, friendGiftPanel.transform.localPosition.z);
 		friendGiftPanel.SetActive (false);
 
 		sendGiftPanel.transform.localPosition = new Vector3 (1000f, sendGiftPanel.transform.localPosition.y, sendGiftPanel.transform.localPosition.z);
@@ -203,7 +203,7 @@ public class InboxManager : MonoBehaviour {
 	/// </summary>
 	public void eventInboxAnimation()
 	{
-		gameObject.transform.GetChild (0).GetComponent<RectTransform> ().anchoredPosition.Set (1000, 0);
+		gameObject.transform.GetChild (0).GetComponent<RectTransform> ().anchoredPosition = new Vector2 (1000, 0);
 		gameObject.GetComponent<Animator> ().SetBool ("hideInbox", false);
 		gameObject.SetActive (false);
 		ManageUI.Instance._scrollRect.SetActive (true);

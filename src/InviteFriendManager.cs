@@ -179,6 +179,7 @@ public class InviteFriendManager : MonoBehaviour
                                 _tempItem.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
                                 _item[i] = _tempItem.GetComponent<FriendItem>();
                             }
+                            _item[i].gameObject.SetActive(true);
                             string name = child["name"].Value.ToString();
                             string url = child["picture"]["data"]["url"].Value.ToString();
                             string id = child["id"].Value.ToString();
@@ -223,6 +224,7 @@ public class InviteFriendManager : MonoBehaviour
                                 _tempItem.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
                                 _item[i] = _tempItem.GetComponent<FriendItem>();
                             }
+                            _item[i].gameObject.SetActive(true);
                             string name = child["name"].Value.ToString();
                             string url = child["picture"]["data"]["url"].Value.ToString();
                             string id = child["id"].Value.ToString();
@@ -232,6 +234,10 @@ public class InviteFriendManager : MonoBehaviour
                             StartCoroutine(LoadPictureProcess(_item[i], url, pictureProf));
                             i++;
                         }
+                        // Rows past a short page are hidden, so no earlier friend stays listed.
+                        for (; i < _item.Length; i++)
+                            if (_item[i] != null)
+                                _item[i].gameObject.SetActive(false);
                     }
                 });
             }
@@ -239,14 +245,14 @@ public class InviteFriendManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Downloads a friend's picture and assigns it once the download completes. The sprite always
+    /// Downloads a friend's picture and assigns it once the download succeeds. The sprite always
     /// uses a fixed 49 by 50 rect from the texture origin.
     /// </summary>
     private IEnumerator LoadPictureProcess(FriendItem item, string url, Sprite spritePic)
     {
         var imageData = new WWW(url);
         yield return imageData;
-        if (imageData != null)
+        if (string.IsNullOrEmpty(imageData.error))
         {
             spritePic = Sprite.Create(imageData.texture, new Rect(0, 0, 49, 50), Vector2.zero);
 
@@ -256,7 +262,7 @@ public class InviteFriendManager : MonoBehaviour
 
     public void eventInviteFriendAnimation()
     {
-        gameObject.transform.GetChild(0).GetComponent<RectTransform>().anchoredPosition.Set(1000, 0);
+        gameObject.transform.GetChild(0).GetComponent<RectTransform>().anchoredPosition = new Vector2(1000, 0);
         gameObject.GetComponent<Animator>().SetBool("hideInvite", false);
         gameObject.SetActive(false);
         ManageUI.Instance._scrollRect.SetActive(true);

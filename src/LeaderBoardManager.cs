@@ -43,9 +43,9 @@ public class LeaderBoardManager : MonoBehaviour
     /// </summary>
     public void OpenGlobalPanel()
     {
-        // Taps are ignored when the world board is already the current one. The flag flips only
-        // when the entering tween completes, not on the tap.
-        if (!openGlobalLB)
+        // Taps are ignored when the world board is already the current one or is entering. The
+        // flag flips only when the entering tween completes, not on the tap.
+        if (!openGlobalLB && !_globalPanel.activeSelf)
         {
 			SoundBase.Instance._soundBase.PlayOneShot(SoundBase.Instance._button);
             // change sprite
@@ -65,7 +65,7 @@ public class LeaderBoardManager : MonoBehaviour
     /// </summary>
     public void OpenFriendPanel()
     {
-        if (openGlobalLB)
+        if (openGlobalLB && !_friendPanel.activeSelf)
         {
 			SoundBase.Instance._soundBase.PlayOneShot(SoundBase.Instance._button);
             // change sprite

@@ -126,12 +126,11 @@ public class ManageUI : MonoBehaviour
 
     private void Awake()
     {
-        // A duplicate instance destroys its own GameObject, but execution continues and still
-        // overwrites Instance and caches components, so the newest copy becomes Instance for the
-        // rest of this frame.
+        // A duplicate instance destroys its own GameObject and stops, so Instance stays the first.
         if (Instance != null && Instance != this)
         {
             Destroy(gameObject);
+            return;
         }
 
         Instance = this;
@@ -182,8 +181,7 @@ public class ManageUI : MonoBehaviour
             changeBackground();
         });
 
-        // Both intro coroutines run at once and share helpBool, so whichever clip finishes first
-        // sets the flag and can release the other coroutine's wait early.
+        // Both intro coroutines run at once; each waits on its own clip's flag.
         StartCoroutine(displayTitle());
         StartCoroutine(displayPlayBtn());
         
@@ -266,21 +264,22 @@ public class ManageUI : MonoBehaviour
     /// </summary>
     IEnumerator displayTitle()
     {
+        bool played = false;
         
         StartCoroutine(_titleGameAnimation.Play("TitleDisplay", false, (what) =>
         {
-            helpBool = true;
+            played = true;
         }));
 
-        while (!helpBool)
+        while (!played)
         {
             yield return null;
         }
 
-        // helpBool is reset to false right before this check, so the check always passes and the
+        // played is reset to false right before this check, so the check always passes and the
         // idle loop always starts.
-        helpBool = false;
-        if (!helpBool)
+        played = false;
+        if (!played)
         {
             // InvokeRepeating is keyed by method name string; renaming playIndleTitle silently
             // breaks both this call and its CancelInvoke calls.
@@ -295,21 +294,22 @@ public class ManageUI : MonoBehaviour
 
     IEnumerator displayPlayBtn()
     {
+        bool played = false;
         StartCoroutine(_playBtnAnimation.Play("playbtnDisplay", false, (what) =>
         {
-            helpBool = true;
+            played = true;
         }));
 
         // The login button's intro is started alongside but not awaited; only the play button's
         // clip releases the wait.
         _loginFbBtnAnimation.Play("playBtnDisplay");
-        while (!helpBool)
+        while (!played)
         {
             yield return null;
         }
 
-        helpBool = false;
-        if (!helpBool)
+        played = false;
+        if (!played)
         {
             InvokeRepeating("playIndlePlayBtn", 1f, 2.5f);
         }
@@ -323,18 +323,19 @@ public class ManageUI : MonoBehaviour
 
     IEnumerator displayStaticText()
     {
+        bool played = false;
         StartCoroutine(_staticTextImgAnimation.Play("statistictextDisplay", false, (what) =>
         {
-            helpBool = true;
+            played = true;
         }));
 
-        while (!helpBool)
+        while (!played)
         {
             yield return null;
         }
 
-        helpBool = false;
-        if (!helpBool)
+        played = false;
+        if (!played)
         {
             InvokeRepeating("playIndleStaticText", 1f, 2.5f);
         }
@@ -362,18 +363,19 @@ public class ManageUI : MonoBehaviour
 
     IEnumerator displayMilevanText()
     {
+        bool played = false;
         StartCoroutine(_MilevanTextAnimation.Play("milevanTextDisplay", false, (what) =>
         {
-            helpBool = true;
+            played = true;
         }));
 
-        while (!helpBool)
+        while (!played)
         {
             yield return null;
         }
 
-        helpBool = false;
-        if (!helpBool)
+        played = false;
+        if (!played)
         {
             InvokeRepeating("playIndleMilevanText", 1f, 2.5f);
         }
@@ -386,33 +388,35 @@ public class ManageUI : MonoBehaviour
 
     IEnumerator displayPlayNowText()
     {
+        bool played = false;
         StartCoroutine(_playnowTextAnimation.Play("textplaynowDisplay", false, (what) =>
         {
-            helpBool = true;
+            played = true;
         }));
 
-        while (!helpBool)
+        while (!played)
         {
             yield return null;
         }
 
-        helpBool = false;
+        played = false;
     }
 
     IEnumerator displayPlayNowBtn()
     {
+        bool played = false;
         StartCoroutine(_playNowBtnAnimation.Play("buttonDisplay", false, (what) =>
         {
-            helpBool = true;
+            played = true;
         }));
 
-        while (!helpBool)
+        while (!played)
         {
             yield return null;
         }
 
-        helpBool = false;
-        if (!helpBool)
+        played = false;
+        if (!played)
         {
             InvokeRepeating("playIndlePlayNowBtn", 1f, 2.5f);
         }
@@ -448,6 +452,7 @@ public class ManageUI : MonoBehaviour
             {
                 StartCoroutine(displayTitle());
             }
+            InvokeRepeating("playIndlePlayBtn", 1f, 2.5f);
         }
         else if (param == 2)
         {
@@ -509,6 +514,7 @@ public class ManageUI : MonoBehaviour
             {
                 StartCoroutine(displayTitle());
             }
+            InvokeRepeating("playIndlePlayBtn", 1f, 2.5f);
         }
     }
 
@@ -707,6 +713,7 @@ public class ManageUI : MonoBehaviour
 
     IEnumerator playNotiAnimation()
     {
+        bool played = false;
         // A notification that arrives while one is showing or hiding updates the text but skips
         // the animation.
         if (!_notificationPanel.GetComponent<Animation>().IsPlaying("notifDisplay") &&
@@ -714,19 +721,20 @@ public class ManageUI : MonoBehaviour
         {
             StartCoroutine(_notificationPanel.GetComponent<Animation>().Play("notifDisplay", false, (what) =>
             {
-                helpBool = true;
+                played = true;
             }));
 
-            while (!helpBool)
+            while (!played)
             {
                 yield return null;
             }
 
-            helpBool = false;
-            // The hide clip is started and the object deactivated on the same frame, so the hide
-            // clip is cut off at once.
-            _notificationPanel.GetComponent<Animation>().Play("notifHide");
-            _notificationPanel.SetActive(false);
+            played = false;
+            // The object is deactivated once the hide clip has finished.
+            StartCoroutine(_notificationPanel.GetComponent<Animation>().Play("notifHide", false, (what) =>
+            {
+                _notificationPanel.SetActive(false);
+            }));
         }
     }
     #endregion
@@ -881,9 +889,8 @@ public class ManageUI : MonoBehaviour
         if (displayMissionProgress)
         {
             _DisplayMissionProgressBtn.GetComponent<Button>().image.sprite = _progressBtnState[1];
-            // Slides the panel back in, then deactivates it on completion, so the restored panel
-            // ends up inactive.
-            _MissionProgress.transform.DOLocalMoveY(-525f, 0.3f).OnComplete(InactiveMissionProgress);
+            // Slides the panel back in; it stays active, as displayMissionProgress says.
+            _MissionProgress.transform.DOLocalMoveY(-525f, 0.3f);
         }
     }
 

@@ -792,7 +792,7 @@ public class Monster : MonoBehaviour
              {
                result = PathMoveAppear.Horizontal;
              }else{
-               result = PathMoveAppear.DiagonalUp;
+               result = PathMoveAppear.DiagonalDown;
              }
           }else if(distancePos.y + k < Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 10)).y - 1)
           {
@@ -800,7 +800,7 @@ public class Monster : MonoBehaviour
              {
                result = PathMoveAppear.Horizontal;
              }else{
-               result = PathMoveAppear.DiagonalDown;
+               result = PathMoveAppear.DiagonalUp;
              }
           }else{
             result = PathMoveAppear.Horizontal;
@@ -920,7 +920,6 @@ public class Monster : MonoBehaviour
              Quest.AddTotalMinScore(QuestManager.missions._minScore);
              Main.Instance.getMinScoreEachGame = true;
          }
-         Quest.AddTotalMinScore(1);
          Quest._scoreCount ++;
          Quest.AddTotalScore(1);
         }

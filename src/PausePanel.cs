@@ -110,9 +110,9 @@ public class PausePanel : MonoBehaviour
 	/// from replaying the hide state the next time it is enabled.
 	/// </summary>
 	public void eventPausePanelAnimation(){
-		gameObject.transform.GetChild (0).GetComponent<RectTransform> ().anchoredPosition.Set (800, 0);
-		gameObject.transform.GetChild (1).GetComponent<RectTransform> ().anchoredPosition.Set (800, 0);
-		gameObject.transform.GetChild (2).GetComponent<RectTransform> ().anchoredPosition.Set (800, 0);
+		gameObject.transform.GetChild (0).GetComponent<RectTransform> ().anchoredPosition = new Vector2 (800, 0);
+		gameObject.transform.GetChild (1).GetComponent<RectTransform> ().anchoredPosition = new Vector2 (800, 0);
+		gameObject.transform.GetChild (2).GetComponent<RectTransform> ().anchoredPosition = new Vector2 (800, 0);
 		GetComponent<Animator> ().SetBool ("hidePausePanel", false);
 		gameObject.SetActive (false);
 

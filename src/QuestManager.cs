@@ -263,7 +263,7 @@ public class QuestManager : MonoBehaviour
 				}
 				break;
 			case TypeMission.GetPerfectInOneGame:
-				if (Quest._perfectCount == missions._perfectCount) {
+				if (Quest._perfectCount >= missions._perfectCount) {
 					InitScript.Instance.AddMission (1);
 					Debug.Log ("Mission complete!!");
 					ManageUI.Instance._MissionCompetedText.transform.GetChild (0).GetComponent<Text> ().text = "Mission '' " + missions._description + " '' completed";

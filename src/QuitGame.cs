@@ -10,7 +10,7 @@ public class QuitGame : MonoBehaviour {
 	/// then brings back the scroll view and buttons that were hidden while the prompt was shown.
 	/// </summary>
 	public void eventQuitAnimation(){
-		gameObject.transform.GetChild (0).GetComponent<RectTransform> ().anchoredPosition.Set (1000, 0);
+		gameObject.transform.GetChild (0).GetComponent<RectTransform> ().anchoredPosition = new Vector2 (1000, 0);
 		GetComponent<Animator> ().SetBool ("hideQuitPanel", false);
 		gameObject.SetActive (false);
 		ManageUI.Instance._scrollRect.SetActive (true);

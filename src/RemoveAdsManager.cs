@@ -7,7 +7,7 @@ public class RemoveAdsManager : MonoBehaviour {
 	/// then restores the scroll view and buttons.
 	/// </summary>
 	public void eventRemoveAdsAnimation(){
-		gameObject.transform.GetChild (0).GetComponent<RectTransform> ().anchoredPosition.Set (1000, 0);
+		gameObject.transform.GetChild (0).GetComponent<RectTransform> ().anchoredPosition = new Vector2 (1000, 0);
 		GetComponent<Animator> ().SetBool ("hideRemoveAds", false);
 		gameObject.SetActive (false);
 		ManageUI.Instance._scrollRect.SetActive (true);

@@ -103,7 +103,7 @@ public class SendGiftItem : MonoBehaviour {
 				"Send gift to friend",
 				delegate(IAppRequestResult result)
 				{
-					if (result != null)
+					if (result != null && result.Error == null && !result.Cancelled)
 					{
 						this.canSend = false;
 						// The day is saved only while the shared checkSendGift key is missing or

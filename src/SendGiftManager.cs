@@ -88,6 +88,7 @@ public class SendGiftManager : MonoBehaviour
 							_tempItem.GetComponent<RectTransform> ().localScale = new Vector3 (1, 1, 1);
 							_item [i] = _tempItem.GetComponent<SendGiftItem> ();
 						}
+						_item[i].gameObject.SetActive(true);
 
 						var FBName = friend["name"].Value;
 
@@ -130,6 +131,7 @@ public class SendGiftManager : MonoBehaviour
 							_tempItem.GetComponent<RectTransform> ().localScale = new Vector3 (1, 1, 1);
 							_item [i] = _tempItem.GetComponent<SendGiftItem> ();
 						}
+						_item[i].gameObject.SetActive(true);
 
 						var FBName = friend["name"].Value;
 
@@ -148,6 +150,10 @@ public class SendGiftManager : MonoBehaviour
 						arrayFL.Add(_item[i]); 
 						i++;
 					}
+					// Rows past a short page are hidden, so no earlier friend stays listed.
+					for (; i < _item.Length; i++)
+						if (_item[i] != null)
+							_item[i].gameObject.SetActive(false);
 				});    
 			}
 		}
@@ -167,7 +173,7 @@ public class SendGiftManager : MonoBehaviour
 		WWW image = new WWW(url);
 
 		yield return image;
-		if (image != null)
+		if (string.IsNullOrEmpty(image.error))
 		{
 			spritePic = Sprite.Create(image.texture, new Rect(0, 0, 50, 50), Vector2.zero);
 

@@ -249,7 +249,7 @@ public class SettingManager : MonoBehaviour {
 	/// restores the scroll view and buttons.
 	/// </summary>
 	public void eventSettingAnimation(){
-		gameObject.transform.GetChild (0).GetComponent<RectTransform> ().anchoredPosition.Set (1000, 0);
+		gameObject.transform.GetChild (0).GetComponent<RectTransform> ().anchoredPosition = new Vector2 (1000, 0);
 		GetComponent<Animator> ().SetBool ("hideSetting", false);
 		gameObject.SetActive (false);
 		ManageUI.Instance._scrollRect.SetActive (true);

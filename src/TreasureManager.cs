@@ -90,7 +90,7 @@ public class TreasureManager : MonoBehaviour
 
 	public void eventTreasureManagerAnimation ()
 	{
-		gameObject.transform.GetChild (0).GetComponent<RectTransform> ().anchoredPosition.Set (1000, 0);
+		gameObject.transform.GetChild (0).GetComponent<RectTransform> ().anchoredPosition = new Vector2 (1000, 0);
 		GetComponent<Animator>().SetBool("hideTreasurePanel", false);
 		gameObject.SetActive(false);
 		ManageUI.Instance._scrollRect.SetActive(true);

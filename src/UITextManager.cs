@@ -280,8 +280,8 @@ public class UITextManager : MonoBehaviour
             if(Main.Instance.perfectCount == 1)
             {
                 _perfectText.SetActive(true);
-                _perfectText.transform.GetChild(0).GetChild(1).gameObject.SetActive(false);
-                _perfectText.transform.GetChild(0).GetChild(2).gameObject.SetActive(false);
+                _perfectText.transform.GetChild(1).gameObject.SetActive(false);
+                _perfectText.transform.GetChild(2).gameObject.SetActive(false);
             }
             else if (Main.Instance.perfectCount > 1)
             {

@@ -37,6 +37,12 @@ public class JobTests
 		Assert.Equal("Guest", PlayerPrefs.GetString("username"));
 		Assert.Equal(21, QuestManager.missions._id);
 		Assert.Equal(TypeMission.GetPerfectInARow, QuestManager.typeMission);
+
+		// A second copy destroys itself and leaves the first as Instance.
+		var first = ManageUI.Instance;
+		new GameObject("SecondUI", typeof(ManageUI));
+		EngineHost.Frame();
+		Assert.Same(first, ManageUI.Instance);
 	}
 
 	[Fact]
@@ -61,7 +67,7 @@ public class JobTests
 	public void Job03_ButtonPanelOpensAndClosesWithArrowAndBanner()
 	{
 		var c = Harness.NewGame();
-		c.Run("wait 2");
+		c.Run("frames 88");   // the play button's intro has just ended: the tap is not lost
 		Click(c, "ButtonPanelToggleBtn");
 		Assert.True(Playing("ButtonPanel", "ButtonPanelDisplay"));
 		Assert.Equal("arrow_close_panel", Sprite("ButtonPanelToggleBtn"));
@@ -83,19 +89,22 @@ public class JobTests
 		Assert.True(Active("PerfectPopup"));
 		Harness.Shoot(c, "perfect");
 		Assert.Equal(7, Main.Score);
+		Assert.True(Find("ComboDigit1").activeSelf);
 		Harness.Shoot(c, "edge");
 		Assert.Equal(8, Main.Score);
 		Assert.Equal("8", Label("ScoreText"));
+		Harness.Shoot(c, "perfect");   // a new row of perfects hides the last combo's digits
+		Assert.False(Find("ComboDigit1").activeSelf);
 		Harness.Shoot(c, "miss");
 		c.Run("wait 0.5");
 		Assert.Equal(GameState.MainPlay, Main.Instance.GameStatus);
-		Assert.Equal(8, PlayerPrefs.GetInt("PREVIOUS_SCORE"));
-		Assert.Equal(8, PlayerPrefs.GetInt("BEST_SCORE"));
-		Assert.Equal("BEST SCORE: 8", Label("BestScoreText"));
+		Assert.Equal(11, PlayerPrefs.GetInt("PREVIOUS_SCORE"));
+		Assert.Equal(11, PlayerPrefs.GetInt("BEST_SCORE"));
+		Assert.Equal("BEST SCORE: 11", Label("BestScoreText"));
 		Assert.Equal("1", Label("GamesPlayedTodayText"));
-		Assert.Equal("8", Label("BestScore7DaysText"));
+		Assert.Equal("11", Label("BestScore7DaysText"));
 		Assert.True(Active("LeaderboardPanel"));
-		Assert.Contains("\"score\":\"8\",\"me\":true", Harness.Server("top?me=" + SystemInfo.deviceUniqueIdentifier));
+		Assert.Contains("\"score\":\"11\",\"me\":true", Harness.Server("top?me=" + SystemInfo.deviceUniqueIdentifier));
 	}
 
 	[Fact]
@@ -260,6 +269,13 @@ public class JobTests
 		Assert.Matches(@"^\d+h:\d+m:\d+s$", Label("SpinTimeText"));
 		var tomorrow = DateTime.Now.AddDays(1);
 		Assert.Equal(tomorrow.Year + ";" + tomorrow.Month + ";" + tomorrow.Day, PlayerPrefs.GetString("DAILY_GIFT_TIME"));
+
+		// With the panel left open, the wheel opens again once the gift time has passed.
+		ManageUI._myTimeForGift = DateTime.Now.AddMilliseconds(20);
+		System.Threading.Thread.Sleep(50);
+		c.Run("frames 1");
+		Assert.Equal("Spin Now!", Label("SpinTimeText"));
+		Assert.True(Find("SpinBtn").GetComponent<Button>().interactable);
 	}
 
 	[Fact]
@@ -349,6 +365,16 @@ public class JobTests
 		Click(c, "InviteReward100Btn");
 		Assert.Equal(100, PlayerPrefs.GetInt("GEM_COUNT"));
 		Assert.Equal("InviteReward200Btn is not interactable", c.Run("click InviteReward200Btn"));
+
+		// Reopened, the rows hold the next page; an invite goes to the row's friend alone.
+		Click(c, "CloseInviteBtn");
+		c.Run("frames 3");
+		Click(c, "InviteBtn");
+		c.Run("frames 3");
+		Assert.Equal(5, Rows<FriendItem>().Length);
+		Click(c, "InviteFriendBtn#1");
+		c.Run("frames 2");
+		Assert.EndsWith("\"to\":[\"AVinvite026\"]}", EngineHost.LogLines.Last(l => l.StartsWith("FB: app request")));
 	}
 
 	[Fact]
@@ -371,9 +397,19 @@ public class JobTests
 	[Fact]
 	public void Job16_FriendLeaderboardLogsInAndRanksFriends()
 	{
-		var c = Harness.NewGame();
+		Harness.Fresh();
+		// Every friend has a score: more than the board's 25 rows.
+		var graph = System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "graph.json")));
+		foreach (var friend in graph["friends"].AsArray()) graph["scores"][(string)friend["id"]] ??= 1;
+		string file = System.IO.Path.Combine(Application.persistentDataPath, "graph.json");
+		System.IO.File.WriteAllText(file, graph.ToJsonString());
+		Environment.SetEnvironmentVariable("FB_GRAPH_FILE", file);
+		Facebook.Unity.FB.Init();
+		Environment.SetEnvironmentVariable("FB_GRAPH_FILE", null);
+		var c = Harness.Build();
 		Click(c, "LeaderboardBtn");
 		Click(c, "FriendsTabBtn");
+		Click(c, "FriendsTabBtn");   // a second tap during the switch
 		c.Run("wait 0.6");
 		Assert.True(Facebook.Unity.FB.IsLoggedIn);
 		Assert.True(Active("FriendsBoard"));
@@ -383,6 +419,7 @@ public class JobTests
 		Assert.Equal(new[] { "Cara Clark", "Ana Adams", "Mia Moore" }, rows.Take(3).Select(r => r._nameText.text));
 		Assert.Equal(new[] { "120", "87", "63" }, rows.Take(3).Select(r => r._scoreText.text));
 		Assert.Equal("gold_row", rows[0].GetComponent<Image>().sprite.name);
+		Assert.Equal(25, rows.Length);
 		Assert.Equal("Sam Player", Label("MyFriendsName"));
 		Click(c, "WorldTabBtn");
 		c.Run("wait 0.6");

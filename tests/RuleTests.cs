@@ -166,6 +166,12 @@ public class RuleTests
 			Assert.DoesNotContain(PathMoveAppear.None, picked);
 		}
 		Assert.All(Enumerable.Range(0, 50), _ => Assert.Equal(PathMoveAppear.Horizontal, Call(pet, "generatePathByPercentAndDistancePos", PathMoveAppear.Horizontal, Vector3.zero)));
+
+		// Near the top, with room only below, no path rises.
+		var high = new Vector3(0, Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 10)).y - 2, 0);
+		var nearTop = Enumerable.Range(0, 300).Select(_ => (PathMoveAppear)Call(pet, "generatePathByPercentAndDistancePos", PathMoveAppear.DiagonalDown, high)).ToList();
+		Assert.Contains(PathMoveAppear.DiagonalDown, nearTop);
+		Assert.DoesNotContain(PathMoveAppear.DiagonalUp, nearTop);
 	}
 
 	// ---------------- statistics ----------------
@@ -278,7 +284,15 @@ public class RuleTests
 		Assert.True(row.sendGift.interactable);
 		Assert.Equal(0, PlayerPrefs.GetInt("checkSendGift"));
 
+		// A failed request (logged out) leaves the row open and stores nothing.
+		row.SendGift();
+		EngineHost.Frames(3);
+		Assert.True(row.canSend);
+		Assert.Equal(PrefDay(DateTime.Today), PlayerPrefs.GetString("DAILY_SEND_FRIENDGIFT_TIMEf1"));
+
 		// Sending stores tomorrow for that friend and closes the row.
+		FBController.FBLoginRead();
+		EngineHost.Frames(3);
 		row.SendGift();
 		EngineHost.Frames(3);
 		Assert.Equal(PrefDay(DateTime.Now.AddDays(1)), PlayerPrefs.GetString("DAILY_SEND_FRIENDGIFT_TIMEf1"));
@@ -404,8 +418,9 @@ public class RuleTests
 			Assert.Equal("Guest", board._meNameText.text);   // the name just submitted
 			Assert.Equal("60", board._meScoreText.text);
 			Assert.Equal(60, PlayerPrefs.GetInt("BEST_SCORE"));   // raised from the server
-			Assert.Equal(9, board._grid.childCount);              // ranks 1 to 9 (rank 10 is not listed)
+			Assert.Equal(10, board._grid.childCount);             // ranks 1 to 10
 			Assert.Equal("P10", Child(board._grid.GetChild(0), "PlayerName").GetComponent<Text>().text);
+			Assert.Equal("P1", Child(board._grid.GetChild(9), "PlayerName").GetComponent<Text>().text);
 
 			// A reply without the player's row leaves the own row empty and the best score alone.
 			board._meRankText.text = board._meNameText.text = board._meScoreText.text = "";
@@ -415,7 +430,7 @@ public class RuleTests
 			Assert.DoesNotContain("\"me\":true", HTTPControllerScript.data);
 			Assert.Equal("", board._meRankText.text + board._meNameText.text + board._meScoreText.text);
 			Assert.Equal(40, PlayerPrefs.GetInt("BEST_SCORE"));
-			Assert.Equal(9, board._grid.childCount);
+			Assert.Equal(10, board._grid.childCount);
 		}
 		finally
 		{

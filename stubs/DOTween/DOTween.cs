@@ -81,6 +81,8 @@ namespace DG.Tweening
             foreach (var t in tweens) if (ReferenceEquals(t.target, target)) t.paused = paused;
         }
 
+        internal static void Kill(Object target) { tweens.RemoveAll(t => ReferenceEquals(t.target, target)); }
+
         internal static void Update()
         {
             foreach (var t in tweens.ToArray())
@@ -121,6 +123,7 @@ namespace DG.Tweening
 
         public static void DOPause(this Transform t) { DOTween.SetPaused(t, true); }
         public static void DOPlay(this Transform t) { DOTween.SetPaused(t, false); }
+        public static void DOKill(this Component c) { DOTween.Kill(c); }
 
         // Moves from the current position through the points in order, at even speed along the way.
         static Tweener Path(Transform t, Vector3[] path, float duration, PathType pathType, bool local) =>

@@ -83,6 +83,7 @@ namespace Facebook.Unity
             int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
         {
             Result r = Graph.NotInitialized() ?? Graph.AppRequest(message, to, data, AccessToken.CurrentAccessToken?.Permissions);
+            if (r.Error == null) Debug.Log("FB: app request " + r.RawResult);
             if (callback != null) EngineHost.Defer(() => callback(r));
         }
 
