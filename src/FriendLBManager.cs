@@ -91,9 +91,9 @@ public class FriendLBManager : MonoBehaviour
                         _tempItem.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
                         _item[i] = _tempItem.GetComponent<FriendLBItem>();
                     }
-                    string name = child["user"]["name"].Value.ToString();
-                    string score = child["score"].Value.ToString();
-                    string id = child["user"]["id"].Value.ToString();
+                    string name = child["user"]["name"].Value;
+                    string score = child["score"].Value;
+                    string id = child["user"]["id"].Value;
 
                     _item[i].ResetData();
                     _item[i].SetUpDisplay(i);
@@ -110,9 +110,9 @@ public class FriendLBManager : MonoBehaviour
                     JSONArray list1 = jsonData1["data"].AsArray;
                     foreach (JSONNode child in list1.Childs)
                     {
-                        string name = child["user"]["name"].Value.ToString();
-                        string score = child["score"].Value.ToString();
-                        string id = child["user"]["id"].Value.ToString();
+                        string name = child["user"]["name"].Value;
+                        string score = child["score"].Value;
+                        string id = child["user"]["id"].Value;
 
                         // Only an entry whose id matches the logged-in user updates the player's
                         // own name, score and avatar.

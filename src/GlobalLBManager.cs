@@ -65,7 +65,7 @@ public class GlobalLBManager : MonoBehaviour
 			stt = _item["stt"].AsInt;
 			if(_item["me"].AsBool == true){
 				_meRankText.text = _item["stt"].Value;
-				_meNameText.text = _item["name"].Value.ToString().Trim();
+				_meNameText.text = _item["name"].Value.Trim();
 				_meScoreText.text = _item["score"].Value;
 
 				// The saved best is only ever raised, never lowered. int.Parse throws if the score
@@ -87,7 +87,7 @@ public class GlobalLBManager : MonoBehaviour
 					this._item[stt-1] = _tempItem.GetComponent<GlobalLBItem>();
 					this._item[(stt-1)].SetUpDisplay(stt-1);
 				}
-				this._item[(stt-1)].SetData(_item["name"].Value.ToString(), _item["score"].Value, _item["stt"].Value.ToString());
+				this._item[(stt-1)].SetData(_item["name"].Value, _item["score"].Value, _item["stt"].Value);
 			}
 		}
     }

@@ -180,9 +180,9 @@ public class InviteFriendManager : MonoBehaviour
                                 _item[i] = _tempItem.GetComponent<FriendItem>();
                             }
                             _item[i].gameObject.SetActive(true);
-                            string name = child["name"].Value.ToString();
-                            string url = child["picture"]["data"]["url"].Value.ToString();
-                            string id = child["id"].Value.ToString();
+                            string name = child["name"].Value;
+                            string url = child["picture"]["data"]["url"].Value;
+                            string id = child["id"].Value;
                             // Cleared first so that a reused slot never shows a stale name or id
                             // while its picture loads.
                             _item[i].ResetData();
@@ -225,9 +225,9 @@ public class InviteFriendManager : MonoBehaviour
                                 _item[i] = _tempItem.GetComponent<FriendItem>();
                             }
                             _item[i].gameObject.SetActive(true);
-                            string name = child["name"].Value.ToString();
-                            string url = child["picture"]["data"]["url"].Value.ToString();
-                            string id = child["id"].Value.ToString();
+                            string name = child["name"].Value;
+                            string url = child["picture"]["data"]["url"].Value;
+                            string id = child["id"].Value;
                             _item[i].ResetData();
                             _item[i].SetName(name);
                             _item[i].SetId(id);

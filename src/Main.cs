@@ -356,7 +356,7 @@ public class Main : MonoBehaviour {
 		_listMonster.Clear ();
 		// Trim drops the trailing space so Split does not add an empty last entry. The list is
 		// cleared first so repeated loads do not duplicate names.
-		string cloneString = PlayerPrefs.GetString ("LIST_MONSTER").ToString().Trim();
+		string cloneString = PlayerPrefs.GetString ("LIST_MONSTER").Trim();
 		string[] tempStr = cloneString.Split (' ');
 		foreach (string s in tempStr) {
 			_listMonster.Add(s);

@@ -359,7 +359,7 @@ public class QuestManager : MonoBehaviour
 					ManageUI.Instance._MissionCompetedText.transform.GetChild (0).GetComponent<Text> ().text = "Mission '' " + missions._description + " '' completed";
 					// Integer division turns the stored total into a count of games. Example:
 					// totalMinScore 250 with _minScore 100 shows "2 / 3".
-					ManageUI.Instance._MissionCompetedText.transform.GetChild (1).GetComponent<Text> ().text = System.Convert.ToInt32 (PlayerPrefs.GetInt ("totalMinScore") / missions._minScore).ToString () + " / " + missions._mingamePlayed;
+					ManageUI.Instance._MissionCompetedText.transform.GetChild (1).GetComponent<Text> ().text = (PlayerPrefs.GetInt ("totalMinScore") / missions._minScore).ToString () + " / " + missions._mingamePlayed;
 					StartCoroutine (ManageUI.Instance.DisplayMissionCompletedTextPanel ());
 					PlayerPrefs.SetInt ("haveQuestUncomplete", 0);
 					ManageUI.Instance._MissionProgress.SetActive (false);
@@ -467,7 +467,7 @@ public class QuestManager : MonoBehaviour
 			case TypeMission.GetAtleastScoreInMoreGame:
 				// Same game count as the completion notice: totalMinScore divided by _minScore,
 				// rounded down.
-				ManageUI.Instance._MissionProgress.transform.GetChild (1).GetComponent<Text> ().text = System.Convert.ToInt32 (PlayerPrefs.GetInt ("totalMinScore") / missions._minScore).ToString () + " / " + missions._mingamePlayed;
+				ManageUI.Instance._MissionProgress.transform.GetChild (1).GetComponent<Text> ().text = (PlayerPrefs.GetInt ("totalMinScore") / missions._minScore).ToString () + " / " + missions._mingamePlayed;
 				break;
 			case TypeMission.PlayMoreGameInSession:
 				ManageUI.Instance._MissionProgress.transform.GetChild (1).GetComponent<Text> ().text = Quest._gameCountInASession.ToString () + " / " + missions._gameCountInASession;

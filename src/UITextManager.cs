@@ -179,7 +179,7 @@ public class UITextManager : MonoBehaviour
 		if(ScoreDataManager.GamesPlayedToDays == 0) {
 			averageScoreTodayText_MainRight.text = "0";
 		} else {
-			averageScoreTodayText_MainRight.text = ((int)ScoreDataManager.TotalScoreToDays/ScoreDataManager.GamesPlayedToDays).ToString();
+			averageScoreTodayText_MainRight.text = (ScoreDataManager.TotalScoreToDays/ScoreDataManager.GamesPlayedToDays).ToString();
 		}
         
 		// The all-time average reads 0 when both saved totals are zero or both keys are absent.
@@ -193,7 +193,7 @@ public class UITextManager : MonoBehaviour
 		if(ScoreDataManager.GamesPlayed7Days == 0) {
 			averageScore7DaysText_MainRight.text = "0";
 		} else {
-			averageScore7DaysText_MainRight.text = ((int)ScoreDataManager.TotalScore7Days / ScoreDataManager.GamesPlayed7Days).ToString();
+			averageScore7DaysText_MainRight.text = (ScoreDataManager.TotalScore7Days / ScoreDataManager.GamesPlayed7Days).ToString();
 		}
 
         // This runs after the BEST_SCORE block above and overwrites the all-time best label. It
@@ -254,7 +254,7 @@ public class UITextManager : MonoBehaviour
         bestScore7DaysText_MainRight.text = ScoreDataManager.BestScore7Days.ToString();
 
        
-        averageScoreTodayText_MainRight.text = ((int)ScoreDataManager.TotalScoreToDays / ScoreDataManager.GamesPlayedToDays).ToString();
+        averageScoreTodayText_MainRight.text = (ScoreDataManager.TotalScoreToDays / ScoreDataManager.GamesPlayedToDays).ToString();
      
 		if (!PlayerPrefs.HasKey("TOTAL_SCORE")) {
 			averageScoreAllTimeText_MainRight.text = "0";
@@ -262,7 +262,7 @@ public class UITextManager : MonoBehaviour
 			averageScoreAllTimeText_MainRight.text = (PlayerPrefs.GetInt ("TOTAL_SCORE")/PlayerPrefs.GetInt ("COUNT_TIME_PLAY")).ToString ();
 		}
 
-        averageScore7DaysText_MainRight.text = ((int)ScoreDataManager.TotalScore7Days/ ScoreDataManager.GamesPlayed7Days).ToString();
+        averageScore7DaysText_MainRight.text = (ScoreDataManager.TotalScore7Days/ ScoreDataManager.GamesPlayed7Days).ToString();
        
     }
 
