@@ -66,8 +66,7 @@ public class DailyGiftController : MonoBehaviour {
 			return new System.DateTime(1,1,1);
 		}
 		string[] strNum = lastSpinTime.Split(';');
-		System.DateTime timeWaiting = new System.DateTime (int.Parse(strNum[0]),int.Parse(strNum[1]),int.Parse(strNum[2]));
-		return timeWaiting;
+		return new System.DateTime (int.Parse(strNum[0]),int.Parse(strNum[1]),int.Parse(strNum[2]));
 	}
 
 	public void SpinNow(){

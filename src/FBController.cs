@@ -529,11 +529,10 @@ public class FBController : MonoBehaviour
     public static string CheckTime(string time)
     {
         DateTime utcTime = DateTime.UtcNow;
-        DateTime myTime;
 
         string[] temp = time.Split(new char[] { '-', 'T', ':', '+' }, StringSplitOptions.RemoveEmptyEntries);
 
-        myTime = new DateTime(int.Parse(temp[0]), int.Parse(temp[1]),
+        DateTime myTime = new DateTime(int.Parse(temp[0]), int.Parse(temp[1]),
             int.Parse(temp[2]), int.Parse(temp[3]), int.Parse(temp[4]), int.Parse(temp[5]), DateTimeKind.Utc);
 
         TimeSpan span = utcTime - myTime;
@@ -560,8 +559,7 @@ public class FBController : MonoBehaviour
     {
         try
         {
-            string tempString = "/" + RequestId + "?method=delete";
-            FB.API(tempString, HttpMethod.GET, result =>
+            FB.API("/" + RequestId + "?method=delete", HttpMethod.GET, result =>
             {
                 JSONNode rsl = JSON.Parse(result.RawResult);
 
@@ -593,9 +591,7 @@ public class FBController : MonoBehaviour
         Color[] temp = input.GetPixels(0, 0, input.width, input.height);
         tempTexture.SetPixels(temp);
         tempTexture.Apply();
-        Sprite s = Sprite.Create(tempTexture, new Rect(0.0f, 0.0f, tempTexture.width, tempTexture.height), new Vector2(0.5f, 0.5f), 40.0f);
-
-        return s;
+        return Sprite.Create(tempTexture, new Rect(0.0f, 0.0f, tempTexture.width, tempTexture.height), new Vector2(0.5f, 0.5f), 40.0f);
     }
 
     public static void SubmitScore(int _score)

@@ -76,7 +76,6 @@ public class FriendLBManager : MonoBehaviour
                 Debug.Log(result.RawResult);
                 if (result.Error != null) return;
                 var jsonData = JSON.Parse(result.RawResult);
-                int length = jsonData["data"].Count;
                 int i = 0;
                 JSONArray list = jsonData["data"].AsArray;
                 // Index i is both the slot and the zero-based position. Rank text is i plus 1, so
@@ -106,7 +105,6 @@ public class FriendLBManager : MonoBehaviour
                 FB.API("/me/scores", HttpMethod.GET, result1 =>
                 {
                     var jsonData1 = JSON.Parse(result1.RawResult);
-                    int length1 = jsonData1["data"].Count;
                     JSONArray list1 = jsonData1["data"].AsArray;
                     foreach (JSONNode child in list1.Childs)
                     {

@@ -60,9 +60,8 @@ public class GlobalLBManager : MonoBehaviour
 		strData = strData.Remove ((strData.Length - 2), 1);
 		JSONNode o = JSONNode.Parse (strData);
 		JSONArray _array = o["data"].AsArray;
-		int stt;
 		foreach (JSONNode _item in _array.Childs) {
-			stt = _item["stt"].AsInt;
+			int stt = _item["stt"].AsInt;
 			if(_item["me"].AsBool == true){
 				_meRankText.text = _item["stt"].Value;
 				_meNameText.text = _item["name"].Value.Trim();

@@ -342,8 +342,7 @@ public class Main : MonoBehaviour {
 			// Cleared before spawning, so repeated respawn events create only one candy and
 			// monster.
 			respawn = false;
-			Vector3 candyPos = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width/4, -200 , 10));
-			GameObject candyObj = (GameObject)Instantiate (Resources.Load("Effect/DisplayNova"), InitScript.startPos, Quaternion.identity);
+			Instantiate (Resources.Load("Effect/DisplayNova"), InitScript.startPos, Quaternion.identity);
 			_currentCandy = (GameObject) Instantiate(_candyPreb, InitScript.startPos, Quaternion.identity);
 			
 			Vector3 monsterPos = Camera.main.ScreenToWorldPoint(new Vector3(Random.Range(30, Screen.width-40), Screen.height, 10) );

@@ -747,7 +747,6 @@ public class ManageUI : MonoBehaviour
     /// </summary>
     public DateTime getLastTimeGift()
     {
-        DateTime lastTime;
         string getDate = PlayerPrefs.GetString("DAILY_GIFT_TIME", string.Empty);
         if (getDate.Equals(string.Empty))
         {
@@ -757,8 +756,7 @@ public class ManageUI : MonoBehaviour
         string[] dateAttr = getDate.Split(';');
         // Any value with fewer than three parts or non-numeric parts throws here and the caller
         // gets no date.
-        lastTime = new DateTime(int.Parse(dateAttr[0]), int.Parse(dateAttr[1]), int.Parse(dateAttr[2]));
-        return lastTime;
+        return new DateTime(int.Parse(dateAttr[0]), int.Parse(dateAttr[1]), int.Parse(dateAttr[2]));
     }
     #endregion
 
@@ -907,7 +905,6 @@ public class ManageUI : MonoBehaviour
     {
         SoundBase.Instance._soundBase.PlayOneShot(SoundBase.Instance._button);
         
-        int randomads = UnityEngine.Random.Range(0,100);
         GameManager.ShowAds(false, true, false);
         
         // timeScale 0 freezes normal tweens, so the slide uses SetUpdate(true) to run on unscaled

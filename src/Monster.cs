@@ -95,7 +95,6 @@ public class Monster : MonoBehaviour
            float span = Vector3.Distance(startPosTop,posDistance)/4;
            Vector3 controlPos1 = new Vector3(startPosTop.x +span, startPosTop.y);
            Vector3 controlPos2 = new Vector3(posDistance.x +span, posDistance.y);
-           Vector3 controlPos3 = new Vector3(startPosTop.x - (startPosTop.x - posDistance.x)/2, startPosTop.y - (startPosTop.y - posDistance.y)/2,posDistance.z);
            Vector3[] path = new Vector3[7];
            // t = ((speed/6)*i)/speed is i/6 when speedDefaultMonster is a nonzero float. The seven
            // samples then run t = 0, 1/6 … 1 from startPosTop to posDistance, and CatmullRom
@@ -112,7 +111,6 @@ public class Monster : MonoBehaviour
            float span = Vector3.Distance(startPosTop,posDistance)/4;
            Vector3 controlPos1 = new Vector3(startPosTop.x -span, startPosTop.y);
            Vector3 controlPos2 = new Vector3(posDistance.x -span, posDistance.y);
-           Vector3 controlPos3 = new Vector3(startPosTop.x - (startPosTop.x - posDistance.x)/2, startPosTop.y - (startPosTop.y - posDistance.y)/2,posDistance.z);
            Vector3[] path = new Vector3[7];
            for(int i=0;i<path.Length;i++)
            {
@@ -199,7 +197,6 @@ public class Monster : MonoBehaviour
       if (Main.Instance.rightSide) {
             Vector3 endPoint1 = new Vector3(Camera.main.ScreenToWorldPoint(new Vector3(30, 0, 0)).x, distancePos.y, distancePos.z);
             Vector3 centerPoint = new Vector3(distancePos.x - ((distancePos.x - Camera.main.ScreenToWorldPoint(new Vector3(0,0,0)).x)/2), distancePos.y, distancePos.z);
-            Vector3 centerPointBottom = new Vector3(distancePos.x, Camera.main.ScreenToWorldPoint(new Vector3(0,Screen.height*0.2f,0)).y, distancePos.z);
             // Example: an 8-unit gap to the 30 px inset gives r = 4.1 and r1 ≈ 2.77.
             float r = Mathf.Abs(distancePos.x - endPoint1.x)/2 + 0.1f;
             float r1 = Mathf.Abs(distancePos.x - endPoint1.x)/3 + 0.1f;
@@ -218,7 +215,6 @@ public class Monster : MonoBehaviour
       }else{
             Vector3 endPoint1 = new Vector3(Camera.main.ScreenToWorldPoint(new Vector3(Screen.width - 30, 0, 0)).x, distancePos.y, distancePos.z);
             Vector3 centerPoint = new Vector3(Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0)).x - ((Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0)).x - distancePos.x)/2), distancePos.y, distancePos.z);
-            Vector3 centerPointBottom = new Vector3(distancePos.x, Camera.main.ScreenToWorldPoint(new Vector3(0,Screen.height*0.2f,0)).y, distancePos.z);
             float r = Mathf.Abs(endPoint1.x - distancePos.x)/2 + 0.1f;
             float r1 = Mathf.Abs(endPoint1.x - distancePos.x)/3 + 0.2f;
             Vector3 [] movePath = new Vector3[7];
@@ -236,7 +232,6 @@ public class Monster : MonoBehaviour
       if (Main.Instance.rightSide) {
             Vector3 endPoint1 = new Vector3(Camera.main.ScreenToWorldPoint(new Vector3(30, 0, 0)).x, distancePos.y, distancePos.z);
             Vector3 centerPoint = new Vector3(distancePos.x - ((distancePos.x - Camera.main.ScreenToWorldPoint(new Vector3(0,0,0)).x)/2), distancePos.y, distancePos.z);
-            Vector3 centerPointBottom = new Vector3(distancePos.x, Camera.main.ScreenToWorldPoint(new Vector3(0,Screen.height,0)).y, distancePos.z);
             // The arc is mirrored below distancePos. Example: an 8-unit gap gives r1 ≈ 2.47. A gap
             // under 0.6 makes r1 zero or negative.
             float r1 = Mathf.Abs(distancePos.x - endPoint1.x)/3 - 0.2f;
@@ -253,7 +248,6 @@ public class Monster : MonoBehaviour
       }else {
             Vector3 endPoint1 = new Vector3(Camera.main.ScreenToWorldPoint(new Vector3(Screen.width - 30, 0, 0)).x, distancePos.y, distancePos.z);
             Vector3 centerPoint = new Vector3(endPoint1.x - (Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0)).x - distancePos.x)/2, distancePos.y, distancePos.z);
-            Vector3 centerPointBottom = new Vector3(distancePos.x, Camera.main.ScreenToWorldPoint(new Vector3(0,Screen.height,0)).y, distancePos.z);
             float r1 = Mathf.Abs(endPoint1.x - distancePos.x)/3 - 0.2f;
             float r = Mathf.Abs(endPoint1.x - distancePos.x)/2 + 0.1f;
             Vector3 [] movePath = new Vector3[7];
@@ -966,17 +960,17 @@ public class Monster : MonoBehaviour
 
   public void EatEffect() {
     Debug.Log("hahah");
-    GameObject obj = Instantiate(Resources.Load("Effect/ExplosionEat"), transform.position, Quaternion.identity) as GameObject;
+    Instantiate(Resources.Load("Effect/ExplosionEat"), transform.position, Quaternion.identity);
   }
   public void PreEatEffect() {
-    GameObject obj = Instantiate(Resources.Load("Effect/PowerEffect"), transform.position, Quaternion.identity) as GameObject;
+    Instantiate(Resources.Load("Effect/PowerEffect"), transform.position, Quaternion.identity);
   }
   public void EatCandy() {
     // The break effect follows the currently selected candy and is loaded from
     // Resources/Effect/CandyBreak/.
     string effectName = CandyDataManager.Instance.GetCurrentEffect(CandyDataManager.Instance.GetCurrentSelectCandy());
     Debug.Log(effectName);
-    GameObject obj = Instantiate(Resources.Load("Effect/CandyBreak/" + effectName), transform.position, Quaternion.identity) as GameObject;
+    Instantiate(Resources.Load("Effect/CandyBreak/" + effectName), transform.position, Quaternion.identity);
     
     Destroy(_colObj);
     // Undoes the trigger set on contact so the next candy collides again.

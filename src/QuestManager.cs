@@ -64,9 +64,8 @@ public class QuestManager : MonoBehaviour
 		// Per-game Quest counters start from zero for a newly picked mission. The resume path does
 		// not reset them.
 		Quest.ResetAll ();
-		string filePath = string.Empty;
 		string result = string.Empty;
-		filePath = System.IO.Path.Combine (Application.streamingAssetsPath, xmlName);
+		string filePath = System.IO.Path.Combine (Application.streamingAssetsPath, xmlName);
 		Debug.Log ("path: " + filePath);
 		// Where streamingAssetsPath is a URL rather than a folder, the file has to be fetched with
 		// WWW because File cannot open it. If the fetch fails, result stays empty and
@@ -145,9 +144,8 @@ public class QuestManager : MonoBehaviour
 	/// </summary>
 	public IEnumerator GetCurrentMissionUnComplete ()
 	{
-		string filePath = string.Empty;
 		string result = string.Empty;
-		filePath = System.IO.Path.Combine (Application.streamingAssetsPath, xmlName);
+		string filePath = System.IO.Path.Combine (Application.streamingAssetsPath, xmlName);
 		Debug.Log ("path: " + filePath);
 		if (filePath.Contains ("://")) {
 			WWW www = new WWW (filePath);

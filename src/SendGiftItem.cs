@@ -130,8 +130,6 @@ public class SendGiftItem : MonoBehaviour {
 
 	public DateTime getTimeFriendGift()
 	{
-		DateTime _day;
-
 		string _time = PlayerPrefs.GetString ("DAILY_SEND_FRIENDGIFT_TIME" + idFriend [0], string.Empty);
 
 		// No saved day means MinValue, which counts as sendable.
@@ -141,9 +139,7 @@ public class SendGiftItem : MonoBehaviour {
 			
 		string[] time = _time.Split(';');
 
-		_day = new DateTime(int.Parse (time [0]), int.Parse (time [1]), int.Parse (time [2]));
-
-		return _day;
+		return new DateTime(int.Parse (time [0]), int.Parse (time [1]), int.Parse (time [2]));
 	}
 
 }
