@@ -35,7 +35,7 @@ public class GlobalLBManager : MonoBehaviour
         _meNameText.text = string.Empty;
         _meScoreText.text = string.Empty;
         _meRankText.text = string.Empty;
-        for(int i = 0; i < 10; i++){
+        for(int i = 0; i < _item.Length; i++){
             if(_item[i] != null){
                 _item[i].ResetData();
             }
@@ -76,7 +76,7 @@ public class GlobalLBManager : MonoBehaviour
 
 			}
 
-			if(stt <= 10){
+			if(stt <= this._item.Length){
 				// Rows are created on first use and reused on later enables. The slot index is
 				// rank minus one.
 				if(this._item[stt-1] == null){
