@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>One test a job of JOBS.md, driven as a user would through the start's commands.</summary>
+/// <summary>One test a job the game offers, driven as a user would through the start's commands.</summary>
 public class JobTests
 {
 	static GameObject Find(string name) => EngineHost.SceneObjects.First(g => g.name == name);
@@ -19,7 +19,7 @@ public class JobTests
 	static bool Logged(string line) => EngineHost.LogLines.Contains(line);
 
 	[Fact]
-	public void Job01_StartShowsSavedStatsGuestAndResumedMission()
+	public void StartShowsSavedStatsGuestAndResumedMission()
 	{
 		Harness.Fresh();
 		foreach (var (key, value) in new[] { ("GEM_COUNT", 7), ("MISSION_COUNT", 2), ("INVITED_FRIEND", 3), ("BEST_SCORE", 9), ("PREVIOUS_SCORE", 4),
@@ -46,7 +46,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job02_MenuArrowsMovePagesAndHideAtEnds()
+	public void MenuArrowsMovePagesAndHideAtEnds()
 	{
 		var c = Harness.NewGame();
 		Click(c, "ArrowRightBtn");
@@ -64,7 +64,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job03_ButtonPanelOpensAndClosesWithArrowAndBanner()
+	public void ButtonPanelOpensAndClosesWithArrowAndBanner()
 	{
 		var c = Harness.NewGame();
 		c.Run("frames 88");   // the play button's intro has just ended: the tap is not lost
@@ -80,7 +80,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job04_RoundHitScoresAndMissReturnsToMenu()
+	public void RoundHitScoresAndMissReturnsToMenu()
 	{
 		var c = Harness.NewGame();
 		Harness.StartRound(c);
@@ -108,7 +108,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job05_MetMissionGivesPointAndNextPlayPicksNewMission()
+	public void MetMissionGivesPointAndNextPlayPicksNewMission()
 	{
 		Harness.Fresh();
 		PlayerPrefs.SetInt("haveQuestUncomplete", 1);
@@ -136,7 +136,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job06_TutorialRoundCountsNothingTowardsMissions()
+	public void TutorialRoundCountsNothingTowardsMissions()
 	{
 		Harness.Fresh();
 		PlayerPrefs.SetInt("haveQuestUncomplete", 1);
@@ -158,7 +158,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job07_PauseFreezesTogglesSoundRestartsAndGoesBack()
+	public void PauseFreezesTogglesSoundRestartsAndGoesBack()
 	{
 		var c = Harness.NewGame();
 		Harness.StartRound(c);
@@ -200,7 +200,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job08_CandyBoughtWithMissionPointsIsSelectedAndUsed()
+	public void CandyBoughtWithMissionPointsIsSelectedAndUsed()
 	{
 		Harness.Fresh();
 		PlayerPrefs.SetInt("MISSION_COUNT", 3);
@@ -225,7 +225,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job09_PetBoughtWithGemsFliesNextRoundAndCountsAsNew()
+	public void PetBoughtWithGemsFliesNextRoundAndCountsAsNew()
 	{
 		Harness.Fresh();
 		PlayerPrefs.SetInt("GEM_COUNT", 60);
@@ -254,7 +254,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job10_DailySpinAddsTheSlotsGemsOncePerDay()
+	public void DailySpinAddsTheSlotsGemsOncePerDay()
 	{
 		var c = Harness.NewGame();
 		Click(c, "InboxBtn");
@@ -279,7 +279,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job11_InboxTabsSlideInAndOut()
+	public void InboxTabsSlideInAndOut()
 	{
 		var c = Harness.NewGame();
 		Click(c, "InboxBtn");
@@ -301,7 +301,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job12_FriendGiftAcceptAddsGemsAndClosesTheGap()
+	public void FriendGiftAcceptAddsGemsAndClosesTheGap()
 	{
 		var c = Harness.NewGame();
 		Click(c, "InboxBtn");
@@ -327,7 +327,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job13_SendGiftListsFriendsAndSendsOncePerDay()
+	public void SendGiftListsFriendsAndSendsOncePerDay()
 	{
 		var c = Harness.NewGame();
 		Click(c, "InboxBtn");
@@ -346,7 +346,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job14_InviteRaisesCountAndRewardPaysOnce()
+	public void InviteRaisesCountAndRewardPaysOnce()
 	{
 		Harness.Fresh();
 		PlayerPrefs.SetInt("INVITED_FRIEND", 9);
@@ -378,10 +378,10 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job15_GlobalLeaderboardListsTopRowsAndRaisesSavedBest()
+	public void GlobalLeaderboardListsTopRowsAndRaisesSavedBest()
 	{
 		Harness.Fresh();
-		foreach (var (id, name, score) in new[] { ("job15-a", "Ann", "900000"), ("job15-b", "Bob", "800000"), ("job15-c", "Cid", "700000"),
+		foreach (var (id, name, score) in new[] { ("world-a", "Ann", "900000"), ("world-b", "Bob", "800000"), ("world-c", "Cid", "700000"),
 			(SystemInfo.deviceUniqueIdentifier, "Guest", "500000") })
 			Harness.Server("submit", ("id", id), ("name", name), ("score", score));
 		var c = Harness.Build();
@@ -395,7 +395,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job16_FriendLeaderboardLogsInAndRanksFriends()
+	public void FriendLeaderboardLogsInAndRanksFriends()
 	{
 		Harness.Fresh();
 		// Every friend has a score: more than the board's 25 rows.
@@ -428,7 +428,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job17_SoundSettingsApplyCloseAndComeBackAtStart()
+	public void SoundSettingsApplyCloseAndComeBackAtStart()
 	{
 		var c = Harness.NewGame();
 		Click(c, "SettingBtn");
@@ -454,7 +454,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job18_NameIsSavedAndSentAgain()
+	public void NameIsSavedAndSentAgain()
 	{
 		var c = Harness.NewGame();
 		PlayerPrefs.SetInt("BEST_SCORE", 6);
@@ -469,7 +469,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job19_SocialLoginTakesNameGivesFirstGemsAndLogsOut()
+	public void SocialLoginTakesNameGivesFirstGemsAndLogsOut()
 	{
 		var c = Harness.NewGame();
 		Click(c, "SettingBtn");
@@ -490,7 +490,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job20_TreasurePacksNeedPaymentAndVideoGivesGems()
+	public void TreasurePacksNeedPaymentAndVideoGivesGems()
 	{
 		var c = Harness.NewGame();
 		Click(c, "GemShopBtn");
@@ -512,7 +512,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job21_EscapeDuringRoundAsksToQuit()
+	public void EscapeDuringRoundAsksToQuit()
 	{
 		var c = Harness.NewGame();
 		c.Run("key Escape");
@@ -530,7 +530,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job22_RemoveAdsPanelAndSavedFlagBlocksItsButton()
+	public void RemoveAdsPanelAndSavedFlagBlocksItsButton()
 	{
 		var c = Harness.NewGame();
 		Click(c, "RemoveAdsBtn");
@@ -545,7 +545,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job23_ShareRateAndMailReachTheirServices()
+	public void ShareRateAndMailReachTheirServices()
 	{
 		var c = Harness.NewGame();
 		Click(c, "ShareBtn");
@@ -558,7 +558,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job24_PostedNoticeShowsItsTextThenHides()
+	public void PostedNoticeShowsItsTextThenHides()
 	{
 		var c = Harness.NewGame();
 		Click(c, "ShopBtn");
@@ -571,7 +571,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job25_ResetClearsEverySavedValue()
+	public void ResetClearsEverySavedValue()
 	{
 		var c = Harness.NewGame();
 		PlayerPrefs.SetInt("GEM_COUNT", 5);
