@@ -18,8 +18,7 @@ public class ManageUI : MonoBehaviour
     public static DateTime _myTime;
     public static DateTime _myTimeForGift;
 
-    //boolean helping
-    private bool helpBool;
+    private bool buttonPanelPlayed;
     
     [Header("\t\t   Background")]
     [Space(5)]
@@ -522,14 +521,14 @@ public class ManageUI : MonoBehaviour
 
     #region buttonPanelFunction
     /// <summary>
-    /// helpBool is true while a panel animation is mid-play; taps are ignored in that window so
-    /// show and hide cannot overlap.
+    /// buttonPanelPlayed is set when the button panel's clip ends and cleared once its coroutine
+    /// has seen it; a tap in between is ignored.
     /// </summary>
     public void closeButtonPanelFuction()
     {
         SoundBase.Instance._soundBase.PlayOneShot(SoundBase.Instance._button);
 
-        if (closeButtonPanel && !helpBool)
+        if (closeButtonPanel && !buttonPanelPlayed)
         {
             GameManager.ShowAds(true, false, false);
 
@@ -537,7 +536,7 @@ public class ManageUI : MonoBehaviour
 
             _arrowButtonPanel.sprite = _arrowSprite[0];
         }
-        else if (!closeButtonPanel && !helpBool)
+        else if (!closeButtonPanel && !buttonPanelPlayed)
         {
             GameManager.ShowAds(true, true, false);
 
@@ -553,15 +552,15 @@ public class ManageUI : MonoBehaviour
         closeButtonPanel = false;
         StartCoroutine(_panelButtonBtnAnimation.Play("ButtonPanelDisplay", false, (what) =>
         {
-            helpBool = true;
+            buttonPanelPlayed = true;
         }));
 
-        while (!helpBool)
+        while (!buttonPanelPlayed)
         {
             yield return null;
         }
 
-        helpBool = false;
+        buttonPanelPlayed = false;
     }
 
     IEnumerator hideButtonPanel()
@@ -569,15 +568,15 @@ public class ManageUI : MonoBehaviour
         closeButtonPanel = true;
         StartCoroutine(_panelButtonBtnAnimation.Play("ButtonPanelHide", false, (what) =>
         {
-            helpBool = true;
+            buttonPanelPlayed = true;
         }));
 
-        while (!helpBool)
+        while (!buttonPanelPlayed)
         {
             yield return null;
         }
 
-        helpBool = false;
+        buttonPanelPlayed = false;
     }
 
     /// <summary>
