@@ -79,58 +79,58 @@ public class SpinWheel : MonoBehaviour
     /// </summary>
     private int RandomPrize()
     {
-        int prizeCount = 0;
+        int prizeIndex = 0;
         int rand = Random.Range(1, 100);
         if (1 <= rand && rand <= 10)
         {
-            prizeCount = 0;
+            prizeIndex = 0;
         }
         else if (10 < rand && rand <= 20)
         {
-            prizeCount = 1;
+            prizeIndex = 1;
         }
         else if (20 < rand && rand <= 30)
         {
-            prizeCount = 2;
+            prizeIndex = 2;
         }
         else if (30 < rand && rand <= 40)
         {
-            prizeCount = 5;
+            prizeIndex = 5;
         }
         else if (40 < rand && rand <= 50)
         {
-            prizeCount = 7;
+            prizeIndex = 7;
         }
         else if (50 < rand && rand <= 60)
         {
-            prizeCount = 8;
+            prizeIndex = 8;
         }
         else if (60 < rand && rand <= 70)
         {
-            prizeCount = 9;
+            prizeIndex = 9;
         }
         else if (70 < rand && rand <= 80)
         {
-            prizeCount = 10;
+            prizeIndex = 10;
         }
         else if (80 < rand && rand <= 85)
         {
-            prizeCount = 3;
+            prizeIndex = 3;
         }
         else if (85 < rand && rand <= 90)
         {
-            prizeCount = 4;
+            prizeIndex = 4;
         }
         else if (90 < rand && rand <= 95)
         {
-            prizeCount = 11;
+            prizeIndex = 11;
         }
         else if (95 < rand && rand <= 100)
         {
-            prizeCount = 6;
+            prizeIndex = 6;
         }
 
-        return prizeCount;
+        return prizeIndex;
     }
 
     private IEnumerator SpinTheWheel(float time, float maxAngle)
