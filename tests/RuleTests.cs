@@ -112,8 +112,14 @@ public class RuleTests
 	{
 		var main = Main.Instance;
 		var pet = main._currenMonster;
-		pet.transform.DOPause();
-		main._currentCandy.transform.position = pet.transform.position + new Vector3(dx, 0, 0);
+		int score = Main.Score;
+		// A pet that has just reached a border turns away on its next Update: place the candy again until it is eaten.
+		for (int i = 0; i < 3 && Main.Score == score; i++)
+		{
+			pet.transform.DOPause();
+			main._currentCandy.transform.position = pet.transform.position + new Vector3(dx, 0, 0);
+			EngineHost.Frame();
+		}
 		EngineHost.Frames(40);
 		Assert.NotSame(pet, main._currenMonster);
 	}
